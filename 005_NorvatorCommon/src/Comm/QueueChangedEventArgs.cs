@@ -1,0 +1,16 @@
+using System;
+
+namespace Norvator.Common.Comm
+{
+    public class QueueChangedEventArgs : EventArgs
+    {
+        public string Text { get; private set; }
+        /// <summary>
+        /// Text is stored as given, including null.
+        /// </summary>
+        public QueueChangedEventArgs(string text)
+        {
+            Text = text;
+        }
+    }
+}

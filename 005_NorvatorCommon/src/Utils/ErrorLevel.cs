@@ -1,0 +1,13 @@
+namespace Norvator.Common.Utils
+{
+    /// <summary>
+    /// Severity levels ordered from None up to Error.
+    /// </summary>
+    public enum ErrorLevel
+    {
+        None = 0,
+        Info,
+        Warning,
+        Error
+    }
+}
