@@ -1,4 +1,3 @@
-using Norvator.Common.Firmware;
 using System.ComponentModel;
 
 namespace Norvator.Common.Data

@@ -6,7 +6,9 @@ namespace Norvator.Common.Utils
     public enum ErrorLevel
     {
         None = 0,
+        Debug,
         Info,
+        Information = Info,
         Warning,
         Error
     }
