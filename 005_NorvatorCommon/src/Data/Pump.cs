@@ -7,6 +7,7 @@ using Norvator.Common.Utils;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web.Script.Serialization;
@@ -284,10 +285,11 @@ namespace Norvator.Common.Data
         private const int VALVE_STATE_BYTES = Valve.MAX_VALVES / 4;
 
         /// <summary>
-        /// Every data type a user can see gets a data point, in enum order.
+        /// Every data type a user can see gets a data point, in the order the enum declares them.
         /// </summary>
-        private static readonly List<DataTypes> UserDataTypes = Enum.GetValues(typeof(DataTypes))
-            .Cast<DataTypes>()
+        private static readonly List<DataTypes> UserDataTypes = typeof(DataTypes)
+            .GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Select(x => (DataTypes)x.GetValue(null))
             .Where(x => !x.IsHiddenFromUser())
             .ToList();
 
