@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using Norvator.Common.UI.Controls.Meter;
 
 namespace Norvator.BC2gui.UI.Controls
 {

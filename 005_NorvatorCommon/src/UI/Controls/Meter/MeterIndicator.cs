@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
-namespace Norvator.BC2gui.UI.Controls
+namespace Norvator.Common.UI.Controls.Meter
 {
   public class MeterIndicator : INotifyPropertyChanged
   {
@@ -57,7 +57,7 @@ namespace Norvator.BC2gui.UI.Controls
       internal set => SetField(ref stroke, value);
     }
 
-    internal void Draw(Graphics g, Rectangle meterBounds, double minimum, double maximum)
+    public void Draw(Graphics g, Rectangle meterBounds, double minimum, double maximum)
     {
       if (!Visible) return;
       // Clipping keeps the arrow inside the meter. ResetClip at the end leaves the Graphics
