@@ -6,7 +6,7 @@ namespace Norvator.Common.Comm
     /// Carries one link test result; all values are fixed at construction, and Routed stays false
     /// when the five-argument constructor is used.
     /// </summary>
-    public class PongEventArgs : EventArgs
+    public class PongEventArgs : System.EventArgs
     {
         public bool Pass { get; private set; }
         public byte RSSI_TX { get; private set; }

@@ -2,7 +2,7 @@ using System;
 
 namespace Norvator.Common.Comm
 {
-    public class QueueChangedEventArgs : EventArgs
+    public class QueueChangedEventArgs : System.EventArgs
     {
         public string Text { get; private set; }
         /// <summary>
