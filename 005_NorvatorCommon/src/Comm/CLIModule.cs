@@ -155,6 +155,7 @@ namespace Norvator.Common.Comm {
 			commPort.BaudRate = CLI_BAUD;
 			commPort.Handshake = Handshake.XOnXOff;
 			commPort.DataReceived += DataReceived;
+			MonoSerialAdapter.Attach(commPort, DataReceived);
 		}
 
 		/// <summary>

@@ -200,9 +200,11 @@ namespace Norvator.Common.Comm
 
             Radio.BaudRate = RADIO_BAUD;
             Radio.DataReceived += Radio_DataReceived;
+            MonoSerialAdapter.Attach(Radio, Radio_DataReceived);
 
             CellSat.BaudRate = CELLSAT_BAUD;
             CellSat.DataReceived += CellSat_DataReceived;
+            MonoSerialAdapter.Attach(CellSat, CellSat_DataReceived);
 
             CellSatInfo.OnPropertyChanged += CellSatInfo_OnPropertyChanged;
             CellSatInfo.OnSpaceTimeChange += CellSatInfo_OnSpaceTimeChange;
