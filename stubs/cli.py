@@ -64,6 +64,7 @@ class Cli:
         self.line = b""
         self.last_in = b""
         self.bootloader = False
+        self.rebooting = False
         self.pending = []                   # (due, Frame) for the host
         self.recent = {}                    # (from,to,seq,cmd) -> time run
         self.last_output = 0.0
@@ -94,7 +95,12 @@ class Cli:
                 if c == 0x0A and prev == b"\r":
                     continue
                 line, self.line = self.line.decode("ascii", "replace").strip(), b""
-                self.write(b"\r\n" + self.execute(line, now) + self.pump_lines(now) + PROMPT)
+                result = self.execute(line, now)
+                if self.rebooting:              # the banner and prompt follow
+                    self.rebooting = False
+                    self.write(b"\r\n" + result)
+                else:
+                    self.write(b"\r\n" + result + self.pump_lines(now) + PROMPT)
             elif c == 0x09:
                 self.write(b"\r\n" + PROMPT + self.line)
             elif c in (0x08, 0x7F):
@@ -116,10 +122,10 @@ class Cli:
             except ValueError:
                 return b"ERROR: bad hex payload\r\n"
         try:
-            nums = [int(t, 0) for t in tokens]
-        except ValueError:
+            nums = [int(t, 0) & 0xFFFF for t in tokens]
+            code, argv = nums[0], nums[1:]
+        except (ValueError, IndexError):
             return b"ERROR: unknown command '" + line.encode("ascii", "replace") + b"'\r\n"
-        code, argv = nums[0], nums[1:]
         if code in (UNIT_ID, UNIT_CHANNEL):
             if argv:
                 self.settings[code] = argv[0] & 0xFF
@@ -134,6 +140,7 @@ class Cli:
             return result_line(code, encode_args(argv))
         if code == RESET:
             log("reset requested")
+            self.rebooting = True
             self.reboot(0.5)
             return result_line(code)
         if code == BOOTLOADER:
@@ -153,6 +160,7 @@ class Cli:
             src, dst, seq, cmd = argv
         else:
             return b"ERROR: bad packet arguments\r\n"
+        src, dst, seq, cmd = src & 0xFF, dst & 0xFF, seq & 0xFF, cmd & 0xFF
         key = (src, dst, seq, cmd)
         self.recent = {k: t for k, t in self.recent.items() if now - t < 5}
         if key in self.recent:

@@ -27,6 +27,7 @@ SETRPM, SETCRUISE, REFRESH, ENGINEDATA = 0x10, 0x11, 0x14, 0x15
 EXTENDED, SENDTEXT, DDP_FLAG_REQUEST = 0x20, 0x22, 0x2E
 SET_EXT_OUTPUT, RESPONSE_EXT_OUTPUT = 0x70, 0x71
 BROADCAST = 255
+HANDLED = {STOP, IDLE, START, KILLPOWER, SETVALVES, SETRPM, SETCRUISE, REFRESH, EXTENDED, SENDTEXT, SET_EXT_OUTPUT}
 
 NAMES = {
     STOP: "STOP", IDLE: "IDLE", START: "START", KILLPOWER: "KILLPOWER",
@@ -193,14 +194,17 @@ class PumpBank:
             targets = [self.pumps[dst]]
         else:
             return []
+        if cmd not in HANDLED:
+            # 2E (legacy pumps: no DDP), 2C/2D, the tablet's 2F/30+s broadcasts, 40+s, 60+s ...
+            log(("pump %s <- %s %s" % (",".join(str(p.id) for p in targets), command_name(cmd), payload.hex())).rstrip()
+                + " (not handled by a legacy pump)")
+            return []
         out = []
         for p in targets:
             out.extend(self._handle_one(p, src, cmd, payload, now))
         return out
 
     def _handle_one(self, p, src, cmd, payload, now):
-        name = command_name(cmd)
-        reply = True
         if cmd == STOP:
             log("pump %d <- STOP" % p.id)
             p.state, p.target_rpm, p.cruise = "stop", 0, None
@@ -211,7 +215,9 @@ class PumpBank:
             p.target_rpm, p.cruise = 0, None
         elif cmd == START:
             log("pump %d <- START" % p.id)
-            if p.state == "stop" and now >= p.powerdown_until:
+            if now < p.powerdown_until:
+                log("pump %d: power is down for %d s more, start ignored" % (p.id, p.powerdown_until - now))
+            elif p.state == "stop":
                 p.state, p.start_done = "starting", now + START_SECONDS
         elif cmd == KILLPOWER:
             secs = payload[0] if payload else 0
@@ -253,19 +259,13 @@ class PumpBank:
         elif cmd == SENDTEXT:
             p.text = payload.decode("ascii", "replace")
             log("pump %d <- SENDTEXT %r" % (p.id, p.text))
-        elif cmd == SET_EXT_OUTPUT:
+        else:                       # SET_EXT_OUTPUT
             log("pump %d <- SET_EXT_OUTPUT %s" % (p.id, payload.hex()))
             p.ext_outputs = payload
             # Layout of 70/71 is defined by Pump.EncodedExtendedOutputData and
             # DecodeFromPumpExtendedOutput; the stand-in reports back what was set.
             body = payload[:72] + bytes(max(0, 8 - len(payload)))
             return [self._frame(p, src, RESPONSE_EXT_OUTPUT, body)]
-        else:
-            # 2E (legacy pump: no DDP), 2C/2D, 2F/30+s broadcasts, 40+s, 60+s ...
-            log("pump %d <- %s %s (not handled by a legacy pump)" % (p.id, name, payload.hex()))
-            reply = False
-        if not reply:
-            return []
         return [self._frame(p, src, ENGINEDATA, p.engine_data(now))]
 
     def tick(self, now=None):

@@ -45,6 +45,7 @@ class PtyPort:
         self.last_frame = b""
         self.is_connected = False
         self.paused = False             # XOFF received (cli.py)
+        self.rest = b""                 # unwritten tail of the last frame
         print(self.path, flush=True)
         if link:
             log("symlink %s -> %s" % (link, self.path))
@@ -67,6 +68,8 @@ class PtyPort:
         heapq.heappush(self.queue, (time.monotonic() + delay, next(self.counter), bytes(data)))
 
     def next_write_in(self, now):
+        if self.rest:
+            return 0.01
         if not self.queue:
             return None
         due, _, data = self.queue[0]
@@ -75,19 +78,36 @@ class PtyPort:
             gap = max(gap, self.gap_fn(self.last_frame, data))
         return max(0.0, due - now, self.last_write + gap - now)
 
+    def _write(self, data):
+        try:
+            return os.write(self.master, data)
+        except BlockingIOError:
+            return 0
+        except OSError as e:
+            log("write failed: %s" % e)
+            return len(data)
+
     def service(self, now):
+        if self.rest:                   # finish a frame the host's buffer cut short
+            self.rest = self.rest[self._write(self.rest):]
+            if self.rest:
+                stale = [q for q in self.queue if q[0] < now - 2.0]
+                if stale:
+                    log("host not reading: %d frame(s) dropped" % len(stale))
+                    self.queue = [q for q in self.queue if q[0] >= now - 2.0]
+                    heapq.heapify(self.queue)
+                return
         while not self.paused and self.queue and self.next_write_in(now) == 0.0:
             _, _, data = heapq.heappop(self.queue)
-            try:
-                n = os.write(self.master, data)
-                if n != len(data):
-                    log("host not reading: %d of %d bytes written" % (n, len(data)))
-            except BlockingIOError:
+            n = self._write(data)
+            if n == 0:
                 log("host not reading: frame dropped (%s)" % data[:16].hex())
-            except OSError as e:
-                log("write failed: %s" % e)
+                continue
+            self.rest = data[n:]
             self.last_write = now
             self.last_frame = data
+            if self.rest:
+                return
 
     def read(self):
         try:
@@ -122,6 +142,7 @@ def run(port, on_data, on_tick=None, on_line=None, on_connect=None, on_disconnec
             elif not present and port.is_connected:
                 port.is_connected = False
                 port.queue.clear()
+                port.rest = b""
                 port.paused = False
                 log("host closed the port")
                 if on_disconnect:
