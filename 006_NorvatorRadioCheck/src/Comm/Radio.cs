@@ -107,6 +107,7 @@ namespace Norvator.RadioCheck.Comm
             commPort.Open();
 
             commPort.DataReceived += DataReceived;
+            MonoSerialAdapter.Attach(commPort, DataReceived);
 
             Program.Log("Connecting to radio on {0}...", commPort.PortName);
             // Created but not started; Start launches it. As a background thread it won't keep the

@@ -20,7 +20,7 @@ namespace Norvator.RadioCheck.UI.Controls
         public SignalStrengthChart()
         {
             InitializeComponent();
-            Utils.AppHelper.SetDoubleBuffered(this);
+            Common.Utils.AppHelper.SetDoubleBuffered(this);
         }
 
         public void Attach(RadioItem item)
