@@ -185,7 +185,7 @@ namespace Norvator.RadioCheck.UI
         private System.Windows.Forms.Button openButton;
         internal System.Windows.Forms.ListBox radioList;
         private System.Windows.Forms.Button searchButton;
-        private System.Windows.Forms.CheckBox pingButton;
+        internal System.Windows.Forms.CheckBox pingButton;
         private System.Windows.Forms.Label txLabel;
         internal Norvator.RadioCheck.UI.Controls.SignalStrengthChart txChart;
         private System.Windows.Forms.Label rxLabel;
