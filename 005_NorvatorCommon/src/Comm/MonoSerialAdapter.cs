@@ -34,9 +34,9 @@ namespace Norvator.Common.Comm
                             continue;
                         }
                     }
-                    catch (InvalidOperationException)
+                    catch (Exception ex) when (ex is InvalidOperationException || ex is System.IO.IOException)
                     {
-                        // closed between the check and the read; waits for the next open
+                        // closed, or the device went away; waits for the next open
                     }
                     Thread.Sleep(10);
                 }

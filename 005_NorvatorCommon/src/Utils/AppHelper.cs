@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -40,14 +41,13 @@ namespace Norvator.Common.Utils
         }
 
         /// <summary>
-        /// The source revision the build stamps after '+' in the informational version
-        /// ("1.0.0.0+3f2a9c…" gives "3f2a9c…"); empty when there is none.
+        /// The source revision the build stamps as the SourceRevisionId assembly metadata; empty
+        /// when there is none.
         /// </summary>
         public static string GetSourceControlVersion(Assembly assembly)
         {
-            string version = assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? string.Empty;
-            int plus = version.IndexOf('+');
-            return plus < 0 ? string.Empty : version.Substring(plus + 1);
+            return assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
+                .FirstOrDefault(a => a.Key == "SourceRevisionId")?.Value ?? string.Empty;
         }
 
         /// <summary>
