@@ -11,4 +11,9 @@ namespace Norvator.BC2gui
     /// Signature for shared blink toggles.
     /// </summary>
     public delegate void GlobalBlink(object sender, EventArgs e);
+
+    /// <summary>
+    /// Signature for changes of the loading status text shown on the splash screen.
+    /// </summary>
+    public delegate void LoadingStatusTextChanged(string text);
 }

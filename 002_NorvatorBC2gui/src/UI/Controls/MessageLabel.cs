@@ -23,7 +23,7 @@ namespace Norvator.BC2gui.UI.Controls
 			DisplayErrors();
 		}
 
-		internal void SetError(ErrorCollection collection, Error error)
+		public void SetError(ErrorCollection collection, Error error)
 		{
 			// Callers may raise this from any thread; the refresh is queued onto the UI thread
 			// without blocking the caller.
