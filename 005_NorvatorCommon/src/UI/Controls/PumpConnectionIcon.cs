@@ -15,6 +15,12 @@ namespace Norvator.Common.UI.Controls
     /// </summary>
     public class PumpConnectionIcon : Control
     {
+        /// <summary>
+        /// A pump not heard on the radio for this long counts as missing there, the same span the
+        /// radio module uses for recent traffic.
+        /// </summary>
+        private const int RADIO_RECENT_SECONDS = 60;
+
         public enum IconType
         {
             Radio,
@@ -71,7 +77,7 @@ namespace Norvator.Common.UI.Controls
             switch (IconMode)
             {
                 case IconType.Radio:
-                    return pump.TimeLastReceivedRadioData != DateTimeOffset.MinValue && !pump.CommRadioOutOfRange;
+                    return (DateTimeOffset.UtcNow - pump.TimeLastReceivedRadioData).TotalSeconds < RADIO_RECENT_SECONDS && !pump.CommRadioOutOfRange;
                 case IconType.Cellular:
                     return pump.CellStatus == Cell_State.Home || pump.CellStatus == Cell_State.Roaming;
                 case IconType.Satellite:
