@@ -999,14 +999,23 @@ namespace Norvator.BC2gui.UI
             else
             {
                 // Do check version here
-                Version newVersion;
-                if (result.Version != null && Version.TryParse(Application.ProductVersion, out newVersion) && result.Version > newVersion)
+                if (IsNewerVersion(result.Version, Application.ProductVersion))
                 {
                     Program.Log("Version {0} available.", result.Version);
                     NewVersionAvailable = true;
                 }
             }
             #endregion
+        }
+
+        /// <summary>
+        /// The product version carries the source revision after '+' ("1.0.0.0+3f2a9c"), which
+        /// Version.TryParse rejects, so only the part before it is compared.
+        /// </summary>
+        internal static bool IsNewerVersion(Version offered, string productVersion)
+        {
+            Version current;
+            return offered != null && Version.TryParse(productVersion.Split('+')[0], out current) && offered > current;
         }
 
         private async void TrySwitchToStableUpdateStream()

@@ -219,6 +219,7 @@ namespace Norvator.BC2gui.UI.Dialogs
         {
             label.Dock = DockStyle.Fill;
             label.Font = new Font("Segoe UI", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
+            label.Size = new Size(120, 56);
             label.Text = text;
             label.TextAlign = ContentAlignment.MiddleLeft;
         }
@@ -227,7 +228,7 @@ namespace Norvator.BC2gui.UI.Dialogs
         {
             box.Anchor = AnchorStyles.Left | AnchorStyles.Right;
             box.Font = new Font("Segoe UI", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            box.Margin = new Padding(3, 10, 3, 10);
+            box.Height = 34;
             box.Name = name;
         }
 

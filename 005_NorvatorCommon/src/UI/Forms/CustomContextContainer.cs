@@ -18,6 +18,7 @@ namespace Norvator.Common.UI.Forms
             host = new ToolStripControlHost(content)
             {
                 AutoSize = false,
+                ControlAlign = ContentAlignment.TopLeft,
                 Margin = Padding.Empty,
                 Padding = Padding.Empty
             };
