@@ -535,6 +535,7 @@ namespace Norvator.BC2gui.UI
                 Program.Log($"Error starting update: {ex}");
 
                 doUpdate = false;
+                allowUserToInterruptClose = true; // the program stays open, so a later exit asks again
                 NewVersionAvailable = false;
 
                 string caption = "Error Updating";

@@ -29,7 +29,7 @@ namespace Norvator.Common.UI.Forms
             titleLabel.Text = Application.ProductName;
             infoLabel.Text = string.Format(
                 "Version {0}\r\nBuilt {1} UTC\r\nSource {2}\r\n\r\n© {3}",
-                Application.ProductVersion,
+                Application.ProductVersion.Split('+')[0],
                 AppHelper.GetBuildTime(program),
                 AppHelper.GetSourceControlVersion(program),
                 Application.CompanyName);
