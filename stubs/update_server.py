@@ -10,7 +10,8 @@
 #   Makes a self-signed certificate for IP 127.0.0.1 at start (openssl command line) in
 #   --dir (default /tmp/update_server), then serves HTTPS on 127.0.0.1. First stdout line:
 #   the port; second: the certificate's path. Log on stderr. Python 3, stdlib only.
-#   --trust runs `cert-sync --user CERT`, so that Mono's HttpClient accepts the certificate.
+#   --trust runs `cert-sync --user CERT`, so that Mono's HttpClient accepts the certificate
+#   (it lands in $HOME/.config/.mono/certs/Trust: run the server with the program's HOME).
 #
 # Point BC2gui at it: DefaultUpdateURL = 127.0.0.1:PORT, DeveloperUpdateURL =
 #   127.0.0.1:PORT/dev (BC2gui.exe.config); dev.txt holding NAME in the data folder makes
