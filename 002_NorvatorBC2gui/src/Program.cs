@@ -666,7 +666,7 @@ namespace Norvator.BC2gui
 
         private static void SystemCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            Errors[ErrorCondition.PoweredOff].Active = SystemInformation.PowerStatus.PowerLineStatus != PowerLineStatus.Online;
+            Errors[ErrorCondition.PoweredOff].Active = PowerHelper.PowerLineStatus != PowerLineStatus.Online;
         }
 
         /// <summary>

@@ -917,7 +917,7 @@ namespace Norvator.BC2gui.UI
 
         private bool HasBattery()
         {
-            return (SystemInformation.PowerStatus.BatteryChargeStatus != BatteryChargeStatus.NoSystemBattery);
+            return (PowerHelper.BatteryChargeStatus != BatteryChargeStatus.NoSystemBattery);
         }
 
         private void RadioInfo_OnHardwareProblem(object sender, RadioHardwareProblemEventArgs e)
@@ -1006,14 +1006,10 @@ namespace Norvator.BC2gui.UI
             #endregion
         }
 
-        /// <summary>
-        /// The product version carries the source revision after '+' ("1.0.0.0+3f2a9c"), which
-        /// Version.TryParse rejects, so only the part before it is compared.
-        /// </summary>
         internal static bool IsNewerVersion(Version offered, string productVersion)
         {
             Version current;
-            return offered != null && Version.TryParse(productVersion.Split('+')[0], out current) && offered > current;
+            return offered != null && Version.TryParse(productVersion, out current) && offered > current;
         }
 
         private async void TrySwitchToStableUpdateStream()

@@ -45,7 +45,7 @@ namespace Norvator.BC1gui
 
         private static void SystemCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            Errors[ErrorCondition.Other].Active = (SystemInformation.PowerStatus.PowerLineStatus != PowerLineStatus.Online);
+            Errors[ErrorCondition.Other].Active = (PowerHelper.PowerLineStatus != PowerLineStatus.Online);
         }
 
         #endregion Power
