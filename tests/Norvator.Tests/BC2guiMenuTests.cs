@@ -21,7 +21,7 @@ namespace Norvator.Tests
         [Fact]
         public void UpdateCheck_OffersOnlyANewerVersionThanTheProduct()
         {
-            Assert.True(MainForm.IsNewerVersion(new Version(9, 9, 9, 9), Application.ProductVersion));
+            Assert.True(MainForm.IsNewerVersion(new Version(1, 0, 0, 1), "1.0.0.0"));
             Assert.False(MainForm.IsNewerVersion(new Version(1, 0, 0, 0), "1.0.0.0"));
             Assert.False(MainForm.IsNewerVersion(null, "1.0.0.0"));
         }
