@@ -42,13 +42,12 @@ namespace Norvator.Common.UI.Forms
         {
             string text = (replace ? string.Empty : display.Text) + key;
 
-            if (key == "." && (!allowDecimal || (!replace && display.Text.Contains("."))))
-            {
-                return;
-            }
+            // A lone or trailing point is accepted as typed; the digits after it are checked.
+            bool accepted = key == "."
+                ? allowDecimal && text.IndexOf('.') == text.Length - 1
+                : decimal.TryParse(text, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal value) && value <= maximum;
 
-            decimal value;
-            if (key == "." || (decimal.TryParse(text, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out value) && value <= maximum))
+            if (accepted)
             {
                 display.Text = text;
                 replace = false;
