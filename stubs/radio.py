@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # radio.py - stand-in for the serial mesh radio module (57600 8N1) with BC2
 # pumps behind it. Used by 005 DataDaemon (002 BC2gui), 006 RadioCheck and
-# 004 BC1gui (screen protocol: hook only, see bc1_screen_frame).
+# 004 BC1gui (BC1 remote units: screen, keys, link; see bc1_screen_frame).
 #
 # Start:  python3 stubs/radio.py --pumps 5,6 [--link /tmp/ttyRADIO]
 #   First stdout line: the pty path (/dev/pts/N) to give the program as its
@@ -11,7 +11,8 @@
 #   --channel N (pumps answer only on this configured channel), --gap-ms,
 #   --cc-gap-ms, --temp, --mv. See --help.
 # Console (stdin): signal TX RX [SCORE POWER] | mute | unmute | reset |
-#   hwerror voltage|unknown | pumps | text ID MSG | fault ID engine|bc2|clear
+#   hwerror voltage|unknown | pumps | text ID MSG | fault ID engine|bc2|clear |
+#   bc1 refuse|accept|silent|answer|call MAC
 #
 # Host -> radio: [type][len = whole frame]...  Radio -> host frames end FF FF.
 #   CC 05 11 FF FF   status poll  -> CC 20 AA mac3 version20 temp:i16 mV:i16 FF FF
@@ -44,6 +45,42 @@ def parse_mac(text):
     return mac
 
 
+class BC1Unit:
+    """A BC1 unit's menu: UP/DOWN choose a line, ENTER opens it, LEFT/RIGHT
+    change the speed on its page, ESC goes back."""
+    KEYS = {0x01: "UP", 0x02: "DOWN", 0x04: "LEFT", 0x08: "RIGHT", 0x10: "ENTER", 0x20: "ESC"}
+    ITEMS = ("Engine", "Speed", "Pressure")
+
+    def __init__(self, name):
+        self.name = name
+        self.ptype = 0x60
+        self.linked = False
+        self.cursor = 0
+        self.page = None                # None: the menu, else the item shown
+        self.speed = 1450
+        self.values = ["RUNNING", "", "85 PSI"]
+
+    def press(self, key):
+        name = self.KEYS.get(key)
+        if name in ("UP", "DOWN") and self.page is None:
+            self.cursor = (self.cursor + (1 if name == "DOWN" else -1)) % len(self.ITEMS)
+        elif name == "ENTER":
+            self.page = self.cursor
+        elif name == "ESC":
+            self.page = None
+        elif name in ("LEFT", "RIGHT") and self.page == 1:
+            self.speed = max(0, self.speed + (50 if name == "RIGHT" else -50))
+
+    def screen(self):
+        self.values[1] = "%d RPM" % self.speed
+        if self.page is None:
+            return ["%-8s BC1 UNIT" % self.name[:8]] + [
+                "%s%-9s%10s" % (">" if i == self.cursor else " ", item, self.values[i])
+                for i, item in enumerate(self.ITEMS)]
+        hint = "LEFT/RIGHT: change" if self.page == 1 else ""
+        return [self.ITEMS[self.page].upper(), self.values[self.page].rjust(20), hint, "ESC: back"]
+
+
 class Radio:
     def __init__(self, args, bank):
         self.args = args
@@ -66,6 +103,8 @@ class Radio:
         self.buf = b""
         self.buf_time = 0.0
         self.port = serialpty.PtyPort(args.link, args.gap_ms / 1000.0, self.gap)
+        self.units = {mac: BC1Unit(name.decode("ascii").strip()) for mac, name in self.radios}
+        self.bc1_refuse = self.bc1_silent = False
 
     def gap(self, prev, cur):
         if cur[:1] == b"\xCC" and prev[:1] != b"\xCC":
@@ -187,14 +226,81 @@ class Radio:
             self.send(bytes([0x63, 0x0A, 0, 0, 0xFE, 0xFE, 0, 0, 0xFF, 0xFF]), 0.5)
 
     # =====================================================================
-    # HOOK: BC1 remote-unit screen protocol (004 BC1gui Comm/Radio.cs).
-    # Frames 0x60/0x61 connect, keepalive, disconnect, 0x0C button and the
-    # 0x64 07 08 08 flood broadcasts arrive here. NOT EMULATED YET: to be
-    # written by someone else from the BC1 protocol. Until then they are only
-    # logged, and nothing is answered (the host's busy flag clears after 2 s).
+    # BC1 remote units (004 BC1gui Comm/Radio.cs, UI/Controls/BC1Control.cs).
+    # Each radio of the search list is a BC1 unit with a 20x4 screen and keys.
+    # Addressed frames both ways: TYPE LEN TRIES TRIES mac3 KIND ... FF FF,
+    # TYPE 60 low / 61 high power, mac3 = the unit (to it) or the sender (from
+    # it). KIND C0 connect, FF keepalive, CC disconnect, 0B key (hi lo, one bit
+    # per key), 05 screen (4 x 20 ASCII at 8..87, 90 bytes), CF refused (2 x 20
+    # ASCII at 8..47, 50 bytes). Flood 64 07 08 08 01|02 FF FF: engine stop/idle.
+    # A unit answers connect with its screen (or CF after "bc1 refuse"), a key
+    # with a new screen, keepalive with keepalive; nothing while muted or after
+    # "bc1 silent". "bc1 call MAC" makes that unit ask the host to connect.
     # =====================================================================
+    def bc1_frame(self, ptype, mac, kind, payload=b""):
+        body = bytes([0x08, 0x08]) + mac + bytes([kind]) + payload
+        self.send(bytes([ptype, len(body) + 4]) + body + b"\xFF\xFF", 0.05)
+
+    def bc1_screen(self, mac):
+        unit = self.units[mac]
+        self.bc1_frame(unit.ptype, mac, 0x05, "".join(l[:20].ljust(20) for l in unit.screen()).encode("ascii"))
+
     def bc1_screen_frame(self, f):
-        log("BC1/unknown frame (not emulated): %s" % f.hex())
+        if f[0] == 0x64 and len(f) == 7:
+            engine = {1: "STOPPED", 2: "IDLE"}.get(f[4], "%02X" % f[4])
+            log("BC1 broadcast: engine %s" % {1: "stop", 2: "idle"}.get(f[4], "command %02X" % f[4]))
+            for mac, unit in self.units.items():
+                unit.values[0] = engine
+                if unit.linked and not self.muted and not self.bc1_silent:
+                    self.bc1_screen(mac)
+            return
+        mac = f[4:7]
+        unit = self.units.get(mac)
+        if f[0] not in (0x60, 0x61) or len(f) < 10 or unit is None or not self.configured:
+            log("BC1/unknown frame: %s" % f.hex())
+            return
+        kind, unit.ptype = f[7], f[0]
+        if kind == 0xCF and len(f) >= 50:
+            log("BC1 %s: the host refused: %r %r" % (unit.name, f[8:28].decode("ascii", "replace"),
+                                                     f[28:48].decode("ascii", "replace")))
+            return
+        names = {0xC0: "connect", 0xFF: "keepalive", 0xCC: "disconnect", 0x0B: "key"}
+        if self.muted or self.bc1_silent:
+            log("BC1 %s: %s not answered (%s)" % (unit.name, names.get(kind, "%02X" % kind),
+                                                 "muted" if self.muted else "silent"))
+            return
+        if kind == 0xC0 and self.bc1_refuse:
+            log("BC1 %s: connect refused" % unit.name)
+            self.bc1_frame(f[0], mac, 0xCF, b"Unit busy: another".ljust(20) + b"remote is connected".ljust(20))
+        elif kind == 0xC0:
+            log("BC1 %s: connected (%s power)" % (unit.name, "high" if f[0] == 0x61 else "low"))
+            unit.linked, unit.page = True, None
+            self.bc1_screen(mac)
+        elif kind == 0xFF and unit.linked:
+            log("BC1 %s: keepalive" % unit.name)
+            self.bc1_frame(f[0], mac, 0xFF)
+        elif kind == 0xCC:
+            log("BC1 %s: disconnected" % unit.name)
+            unit.linked = False
+        elif kind == 0x0B and len(f) >= 12 and unit.linked:
+            key = (f[8] << 8) | f[9]
+            log("BC1 %s: key %s" % (unit.name, BC1Unit.KEYS.get(key, "%04X" % key)))
+            unit.press(key)
+            self.bc1_screen(mac)
+        else:
+            log("BC1 %s: %s ignored (not connected)" % (unit.name, names.get(kind, "frame %s" % f.hex())))
+
+    def bc1_command(self, parts):
+        if parts[1:] in (["refuse"], ["accept"]):
+            self.bc1_refuse = parts[1] == "refuse"
+        elif parts[1:] in (["silent"], ["answer"]):
+            self.bc1_silent = parts[1] == "silent"
+        elif len(parts) == 3 and parts[1] == "call" and parts[2].upper() in (m.hex().upper() for m in self.units):
+            self.bc1_frame(0x60, bytes.fromhex(parts[2]), 0xC0)
+        else:
+            log("bc1 refuse | accept | silent | answer | call MAC")
+            return
+        log("bc1: %s" % " ".join(parts[1:]))
 
     # ---- time and console ----
     def on_tick(self, now):
@@ -227,6 +333,8 @@ class Radio:
             self.reset()
         elif parts[0] == "hwerror" and len(parts) == 2 and parts[1] in ("voltage", "unknown"):
             self.cc(b"\xE1" if parts[1] == "voltage" else b"\xE0")
+        elif parts[0] == "bc1":
+            self.bc1_command(parts)
         else:
             handled, frames = self.bank.command(line)
             if handled:
@@ -234,7 +342,7 @@ class Radio:
                     self.deliver(frames, 0.0)
             else:
                 log("commands: signal TX RX [SCORE POWER] | mute | unmute | reset | hwerror voltage|unknown"
-                    " | pumps | text ID MSG | fault ID engine|bc2|clear")
+                    " | bc1 refuse|accept|silent|answer|call MAC | pumps | text ID MSG | fault ID engine|bc2|clear")
 
     def run(self):
         serialpty.run(self.port, self.on_data, self.on_tick, self.on_line,

@@ -110,6 +110,7 @@ namespace Norvator.BC1gui.Comm
 			// only runs after Start.
 			commPort.Open();
 			commPort.DataReceived += DataReceived;
+			MonoSerialAdapter.Attach(commPort, DataReceived);
 
 			Program.Log("Connecting to radio on {0}...", commPort.PortName);
 
@@ -125,7 +126,7 @@ namespace Norvator.BC1gui.Comm
 
         private void RadioInfo_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "IsRadioConfigured" || e.PropertyName == "IsRadioResponsive") {
+            if (e.PropertyName == "IsConfigured" || e.PropertyName == "IsRadioResponsive") {
                 Program.Log("Radio configuration: {0}", RadioInfo.IsRadioResponsive ? "OK" : "FAIL");
 
                 if (RadioInfo.IsRadioResponsive) {
@@ -276,7 +277,7 @@ namespace Norvator.BC1gui.Comm
 
                 bool isRequestingAddresses = false;
                 try {
-                    RadioInfo.FromBytes(radioMessage, out isRequestingAddresses);
+                    RadioInfo.FromBytes(radioMessage, ref isRequestingAddresses);
                     if (isRequestingAddresses)
                         Program.Log("Uh oh: radio asked us for our list of addresses. This is unexpected.");
                 } catch (Exception uhoh) {

@@ -389,7 +389,7 @@ namespace Norvator.BC2gui.UI.Controls
         {
             // The measurement is taken at a known 12-pixel size. Text width scales linearly with
             // font size, so one measurement gives the size for any width.
-            float width = 12;
+            float width = 120;
             SizeF testStringSize;
 
             using (Font font = new Font(FontFamily.GenericMonospace, width, FontStyle.Bold, GraphicsUnit.Pixel))
