@@ -17,7 +17,7 @@ namespace Norvator.BC1gui.Diagnostics
 
         private Label logFileLabel;
         private SplitContainer split;
-        private ListBox logList;
+        internal ListBox logList;
         private PropertyGrid radioGrid;
         private Timer refreshTimer;
 

@@ -24,20 +24,20 @@ namespace Norvator.BC1gui.UI.Controls
         private TableLayoutPanel linkButtons;
         private TableLayoutPanel engineButtons;
         private _20x4Display display;
-        private Button upButton;
-        private Button downButton;
+        internal Button upButton;
+        internal Button downButton;
         private Button leftButton;
         private Button rightButton;
-        private Button enterButton;
+        internal Button enterButton;
         private Button escapeButton;
-        private Label statusLabel;
-        private ListBox unitList;
+        internal Label statusLabel;
+        internal ListBox unitList;
         private Button searchButton;
-        private Button connectButton;
-        private Button disconnectButton;
+        internal Button connectButton;
+        internal Button disconnectButton;
         private CheckBox highPowerCheckBox;
-        private Button stopButton;
-        private Button idleButton;
+        internal Button stopButton;
+        internal Button idleButton;
         private Timer linkTimer;
 
         /// <summary>
