@@ -24,7 +24,7 @@ namespace Norvator.BC2gui.UI.Dialogs {
         private Valve valve;
 
         /// <summary>
-        /// Stays Stop when the valve reports Closed, because then no radio button is checked and
+        /// Stays Stop when the valve state is Unknown, because then no radio button is checked and
         /// the CheckedChanged handler never runs.
         /// </summary>
         private ValveState selectedValveState = ValveState.Stop;
@@ -164,18 +164,13 @@ namespace Norvator.BC2gui.UI.Dialogs {
             valve.ExtendedOutputPreset4.PropertyChanged += OutputPreset_PropertyChanged;
 
             // Setting Checked raises directionButton_CheckedChanged, which updates
-            // selectedValveState and calls Populate. For Closed nothing changes, so the later
+            // selectedValveState and calls Populate. For Unknown nothing changes, so the later
             // Populate call is the only refresh.
             switch (currentState) {
-                case ValveState.Closed:
-                    aRadioButton.Checked = false;
-                    stopRadioButton.Checked = false;
-                    bRadioButton.Checked = false;
-                    break;
                 case ValveState.Open:
                     aRadioButton.Checked = true;
                     break;
-                case ValveState.Reverse:
+                case ValveState.Closed:
                     bRadioButton.Checked = true;
                     break;
                 case ValveState.Stop:
@@ -362,7 +357,7 @@ namespace Norvator.BC2gui.UI.Dialogs {
                 } else {
                     return valve.OpenStateText;
                 }
-            } else if (preset.State == ValveState.Reverse) {
+            } else if (preset.State == ValveState.Closed) {
                 if (preset.Speed != 0) {
                     return $"{valve.CloseStateText}: {preset.Speed} %";
                 } else { 
@@ -387,7 +382,7 @@ namespace Norvator.BC2gui.UI.Dialogs {
             if (aRadioButton.Checked) {
                 selectedValveState = ValveState.Open;
             } else if (bRadioButton.Checked) {
-                selectedValveState = ValveState.Reverse;
+                selectedValveState = ValveState.Closed;
             } else if (stopRadioButton.Checked) {
                 selectedValveState = ValveState.Stop;
             }
@@ -485,7 +480,7 @@ namespace Norvator.BC2gui.UI.Dialogs {
                 stopRadioButton.Checked = true;
             } else if (preset.State == ValveState.Open) {
                 aRadioButton.Checked = true;
-            } else if (preset.State == ValveState.Reverse) {
+            } else if (preset.State == ValveState.Closed) {
                 bRadioButton.Checked = true;
             }
 
@@ -662,6 +657,9 @@ namespace Norvator.BC2gui.UI.Dialogs {
         protected override void Dispose(bool disposing) {
             if (disposing && (components != null)) {
                 components.Dispose();
+            }
+            if (disposing && valve != null) {
+                valve.ValveConfirmation -= Valve_ValveConfirmation;
             }
             base.Dispose(disposing);
         }
