@@ -448,7 +448,7 @@ namespace Norvator.BC2gui.UI.Controls
                 {
                     Point = dp,
                     Value = new Label { Location = new Point(150, 0), Size = new Size(140, 30), Font = new Font("Segoe UI", 14F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleRight },
-                    Silence = new BaseButton { Location = new Point(296, 0), Size = new Size(110, 30), Font = new Font("Segoe UI", 9F, FontStyle.Bold), ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight },
+                    Silence = new BaseButton { Name = "silence" + dp.ID, Location = new Point(296, 0), Size = new Size(110, 30), Font = new Font("Segoe UI", 9F, FontStyle.Bold), ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight },
                 };
                 value.Silence.Click += (s, e) => dp.Silenced = !dp.Silenced;
 
