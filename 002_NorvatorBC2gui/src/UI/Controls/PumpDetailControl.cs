@@ -447,18 +447,45 @@ namespace Norvator.BC2gui.UI.Controls
                 var value = new MainValue
                 {
                     Point = dp,
-                    Value = new Label { Location = new Point(150, 0), Size = new Size(140, 30), Font = new Font("Segoe UI", 14F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleRight },
-                    Silence = new BaseButton { Name = "silence" + dp.ID, Location = new Point(296, 0), Size = new Size(110, 30), Font = new Font("Segoe UI", 9F, FontStyle.Bold), ImageAlign = ContentAlignment.MiddleLeft, TextAlign = ContentAlignment.MiddleRight },
+                    Value = new Label
+                    {
+                        Location = new Point(150, 0),
+                        Size = new Size(140, 30),
+                        Font = new Font("Segoe UI", 14F, FontStyle.Bold),
+                        TextAlign = ContentAlignment.MiddleRight,
+                    },
+                    Silence = new BaseButton
+                    {
+                        Name = "silence" + dp.ID,
+                        Location = new Point(296, 0),
+                        Size = new Size(110, 30),
+                        Font = new Font("Segoe UI", 9F, FontStyle.Bold),
+                        ImageAlign = ContentAlignment.MiddleLeft,
+                        TextAlign = ContentAlignment.MiddleRight,
+                    },
                 };
                 value.Silence.Click += (s, e) => dp.Silenced = !dp.Silenced;
 
                 var row = new Panel { Size = new Size(410, 66), Margin = new Padding(0, 0, 0, 6) };
-                row.Controls.Add(new Label { Location = new Point(0, 0), Size = new Size(150, 30), Font = new Font("Segoe UI", 12F), Text = dp.ID.GetDescription(), TextAlign = ContentAlignment.MiddleLeft });
+                row.Controls.Add(new Label
+                {
+                    Location = new Point(0, 0),
+                    Size = new Size(150, 30),
+                    Font = new Font("Segoe UI", 12F),
+                    Text = dp.ID.GetDescription(),
+                    TextAlign = ContentAlignment.MiddleLeft,
+                });
                 row.Controls.Add(value.Value);
                 row.Controls.Add(value.Silence);
                 if (dp.Max > dp.Min)
                 {
-                    value.Meter = new Norvator.Common.UI.Controls.Meter.MeterControl { Location = new Point(0, 36), Size = new Size(406, 26), Minimum = dp.Min, Maximum = dp.Max };
+                    value.Meter = new Norvator.Common.UI.Controls.Meter.MeterControl
+                    {
+                        Location = new Point(0, 36),
+                        Size = new Size(406, 26),
+                        Minimum = dp.Min,
+                        Maximum = dp.Max,
+                    };
                     row.Controls.Add(value.Meter);
                 }
                 meterPanel.Controls.Add(row);
