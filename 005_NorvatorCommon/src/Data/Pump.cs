@@ -89,7 +89,7 @@ namespace Norvator.Common.Data
                     State prev = this.currentState;
                     this.currentState = value;
                     Console.WriteLine("Pump {0} PUMP/STIR: {1}", this.pump.NameAndID, this.CurrentState);
-                    this.OnStateChanged(prev, this.currentState);
+                    this.OnStateChanged(prev, value);
                 }
             }
         }
