@@ -35,49 +35,6 @@ namespace Norvator.Tests
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
         private static readonly MAC Unit1 = new MAC(0x4E, 0x5A, 0x01);
 
-        private sealed class StandIn : IDisposable
-        {
-            private readonly Process process;
-            private readonly List<string> log = new List<string>();
-
-            public string Port { get; private set; }
-
-            public StandIn(string args = "")
-            {
-                string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
-                process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(root, "stubs", "radio.py") + "\" " + args)
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                });
-                process.ErrorDataReceived += (s, e) => { lock (log) { log.Add(e.Data); } };
-                process.BeginErrorReadLine();
-                Port = process.StandardOutput.ReadLine();
-            }
-
-            public bool Logged(string text)
-            {
-                lock (log)
-                {
-                    return log.Any(line => line != null && line.Contains(text));
-                }
-            }
-
-            public void Send(string line)
-            {
-                process.StandardInput.WriteLine(line);
-                process.StandardInput.Flush();
-            }
-
-            public void Dispose()
-            {
-                process.Kill();
-                process.Dispose();
-            }
-        }
-
         /// <summary>
         /// The radio started and handed to a shown BC1Control, as MainForm.SetupRadio does.
         /// </summary>
@@ -147,15 +104,15 @@ namespace Norvator.Tests
         public void PortDialog_OffersTheRememberedPort_AndTheRadioIsConfiguredAndSearches()
         {
             UseConfig();
-            using (var standIn = new StandIn())
+            using (var standIn = new StandIn("radio.py"))
             {
-                Settings.Default.RadioPort = standIn.Port;
+                Settings.Default.RadioPort = standIn.Address;
                 string port;
                 using (var dialog = new CommPortDialog())
                 {
                     port = dialog.SelectedPortName;
                 }
-                Assert.Equal(standIn.Port, port);
+                Assert.Equal(standIn.Address, port);
 
                 using (var panel = new Panel(port))
                 {
@@ -172,8 +129,8 @@ namespace Norvator.Tests
         public void Connect_ShowsTheUnitsScreen_KeysReachItAndChangeIt_Disconnect()
         {
             UseConfig();
-            using (var standIn = new StandIn())
-            using (var panel = new Panel(standIn.Port))
+            using (var standIn = new StandIn("radio.py"))
+            using (var panel = new Panel(standIn.Address))
             {
                 BC1Control control = panel.Control;
                 panel.Connect(0);
@@ -199,8 +156,8 @@ namespace Norvator.Tests
         public void EngineStopAndIdleBroadcasts_ReachTheStandIn()
         {
             UseConfig();
-            using (var standIn = new StandIn())
-            using (var panel = new Panel(standIn.Port))
+            using (var standIn = new StandIn("radio.py"))
+            using (var panel = new Panel(standIn.Address))
             {
                 WaitFor(() => panel.Control.unitList.Items.Count == 2);
                 panel.Control.stopButton.PerformClick();
@@ -222,13 +179,13 @@ namespace Norvator.Tests
                 try
                 {
                     label.CreateControl();
-                    using (var standIn = new StandIn())
-                    using (var panel = new Panel(standIn.Port))
+                    using (var standIn = new StandIn("radio.py"))
+                    using (var panel = new Panel(standIn.Address))
                     {
                         WaitFor(() => panel.Control.unitList.Items.Count == 2);
                         Assert.Equal("", label.Controls[0].Text);
 
-                        standIn.Send("mute");
+                        standIn.Type("mute");
                         WaitFor(() => label.Controls[0].Text == "No Response From Radio: Check Cable");
                         Assert.True(Program.Errors[ErrorCondition.R_COMM_NoResponse].Active);
                     }
@@ -343,18 +300,18 @@ namespace Norvator.Tests
         public void Refusals_TheUnitsIsShown_AndAUnitAskingToConnectIsRefused()
         {
             UseConfig();
-            using (var standIn = new StandIn())
-            using (var panel = new Panel(standIn.Port))
+            using (var standIn = new StandIn("radio.py"))
+            using (var panel = new Panel(standIn.Address))
             {
                 BC1Control control = panel.Control;
-                standIn.Send("bc1 refuse");
+                standIn.Type("bc1 refuse");
                 WaitFor(() => standIn.Logged("bc1: refuse"));
                 panel.Connect(0);
                 WaitFor(() => control.Lines[0] == "Unit busy: another  ");
                 Assert.Equal("remote is connected ", control.Lines[1]);
                 Assert.Equal(BC1Control.LinkState.Disconnected, control.State);
 
-                standIn.Send("bc1 call 4E5A02");
+                standIn.Type("bc1 call 4E5A02");
                 WaitFor(() => standIn.Logged("BC1 NTPUMP02: the host refused: 'Cannot connect to   ' 'a tablet unit.      '"));
             }
         }
@@ -363,11 +320,11 @@ namespace Norvator.Tests
         public void Timeouts_ASilentUnitIsGivenUp_AndASilentRadioIsReported()
         {
             UseConfig(2);
-            using (var standIn = new StandIn())
-            using (var panel = new Panel(standIn.Port))
+            using (var standIn = new StandIn("radio.py"))
+            using (var panel = new Panel(standIn.Address))
             {
                 BC1Control control = panel.Control;
-                standIn.Send("bc1 silent");
+                standIn.Type("bc1 silent");
                 panel.Connect(1);
                 Assert.Equal(BC1Control.LinkState.Connecting, control.State);
                 WaitFor(() => control.State == BC1Control.LinkState.Disconnected);
@@ -376,8 +333,8 @@ namespace Norvator.Tests
             }
 
             Program.Errors[ErrorCondition.R_RadioUnit_DeadOnStart].Active = false;
-            using (var standIn = new StandIn("--mute-after 0"))
-            using (var panel = new Panel(standIn.Port))
+            using (var standIn = new StandIn("radio.py", "--mute-after 0"))
+            using (var panel = new Panel(standIn.Address))
             {
                 WaitFor(() => Program.Errors[ErrorCondition.R_RadioUnit_DeadOnStart].Active);
                 Assert.Equal("The radio does not answer.", panel.Control.statusLabel.Text);

@@ -23,40 +23,6 @@ namespace Norvator.Tests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
 
-        private sealed class StandIn : IDisposable
-        {
-            private readonly Process process;
-
-            public string Port { get; private set; }
-
-            public StandIn(string args = "")
-            {
-                string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
-                process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(root, "stubs", "radio.py") + "\" " + args)
-                {
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                });
-                process.ErrorDataReceived += (s, e) => { };
-                process.BeginErrorReadLine();
-                Port = process.StandardOutput.ReadLine();
-            }
-
-            public void Send(string line)
-            {
-                process.StandardInput.WriteLine(line);
-                process.StandardInput.Flush();
-            }
-
-            public void Dispose()
-            {
-                process.Kill();
-                process.Dispose();
-            }
-        }
-
         private static MainForm ShowForm()
         {
             Program.Pumps = new PumpCollection();
@@ -100,12 +66,12 @@ namespace Norvator.Tests
         [Fact]
         public void Search_ListsTheStandInsRadios()
         {
-            using (var standIn = new StandIn())
+            using (var standIn = new StandIn("radio.py"))
             {
                 MainForm form = ShowForm();
                 try
                 {
-                    form.OpenRadio(standIn.Port);
+                    form.OpenRadio(standIn.Address);
                     WaitFor(() => form.radioList.Items.Count == 2);
                     Assert.Equal(new[] { "NTPUMP01", "NTPUMP02" }, form.radioList.Items.Cast<RadioItem>().Select(r => r.Name));
                     Assert.Equal(new MAC(new byte[] { 0x4E, 0x5A, 0x02 }), ((RadioItem)form.radioList.Items[1]).Address);
@@ -120,12 +86,12 @@ namespace Norvator.Tests
         [Fact]
         public void Ping_ChartsFillAndBarsDropWhenTheSignalWeakens()
         {
-            using (var standIn = new StandIn("--signal 40 35"))
+            using (var standIn = new StandIn("radio.py", "--signal 40 35"))
             {
                 MainForm form = ShowForm();
                 try
                 {
-                    form.OpenRadio(standIn.Port);
+                    form.OpenRadio(standIn.Address);
                     WaitFor(() => form.radioList.Items.Count == 2);
                     form.radioList.SelectedIndex = 1;
                     var item = (RadioItem)form.radioList.SelectedItem;
@@ -139,7 +105,7 @@ namespace Norvator.Tests
                     int strongRx = BarHeight(form.rxChart, newest);
                     Assert.True(strongTx > 0 && strongRx > strongTx);
 
-                    standIn.Send("signal 200 210");
+                    standIn.Type("signal 200 210");
                     WaitFor(() => item.History.First.Value.TX == 200);
                     Assert.Equal(210, item.History.First.Value.RX);
                     Assert.True(BarHeight(form.txChart, newest) < strongTx);
@@ -155,7 +121,7 @@ namespace Norvator.Tests
         [Fact]
         public void PingWithNothingSelectedAndAMissingPort_AreToldAndTheFormGoesOn()
         {
-            using (var standIn = new StandIn())
+            using (var standIn = new StandIn("radio.py"))
             {
                 MainForm form = ShowForm();
                 try
@@ -167,7 +133,7 @@ namespace Norvator.Tests
                     Assert.True(Logged(form, "No radio selected to ping."));
                     Assert.False(form.pingButton.Checked);
 
-                    form.OpenRadio(standIn.Port);
+                    form.OpenRadio(standIn.Address);
                     WaitFor(() => form.radioList.Items.Count == 2);
                 }
                 finally
@@ -180,8 +146,8 @@ namespace Norvator.Tests
         [Fact]
         public void PongIsParsedIntoTheItemsHistory()
         {
-            using (var standIn = new StandIn())
-            using (var radio = new Radio(standIn.Port))
+            using (var standIn = new StandIn("radio.py"))
+            using (var radio = new Radio(standIn.Address))
             {
                 MainForm form = ShowForm();
                 try
