@@ -86,6 +86,7 @@ class Pump:
         self.temp = AMBIENT_C
         self.valves = b""              # last SETVALVES payload, as commanded
         self.ext_outputs = b""         # last SET_EXT_OUTPUT payload, as commanded
+        self.ext_report = bytes(8)     # running state of the outputs, as 0x71 reports it
         self.text = ""                 # last SENDTEXT received
         self.seq = {}                  # per destination, runs 0,1..254,1.. (255 skipped)
 
@@ -262,10 +263,17 @@ class PumpBank:
         else:                       # SET_EXT_OUTPUT
             log("pump %d <- SET_EXT_OUTPUT %s" % (p.id, payload.hex()))
             p.ext_outputs = payload
-            # Layout of 70/71 is defined by Pump.EncodedExtendedOutputData and
-            # DecodeFromPumpExtendedOutput; the stand-in reports back what was set.
-            body = payload[:72] + bytes(max(0, 8 - len(payload)))
-            return [self._frame(p, src, RESPONSE_EXT_OUTPUT, body)]
+            # Layout of Pump.EncodedExtendedOutputData: 8 bytes of 2-bit commanded states
+            # (0 none, 1 A, 2 B, 3 stop), then a speed A and B byte per output. The 0x71 report
+            # (Pump.DecodeFromPumpExtendedOutput) has 2-bit running states (0 stopped, 1 A, 2 B).
+            states = bytearray(p.ext_report[:8])
+            for i in range(min(8, len(payload)) * 4):
+                cmd_bits = (payload[i // 4] >> ((i % 4) * 2)) & 3
+                if cmd_bits:
+                    run = {1: 1, 2: 2, 3: 0}[cmd_bits]
+                    states[i // 4] = (states[i // 4] & ~(3 << ((i % 4) * 2)) & 0xFF) | (run << ((i % 4) * 2))
+            p.ext_report = bytes(states) + payload[8:72]
+            return [self._frame(p, src, RESPONSE_EXT_OUTPUT, p.ext_report)]
         return [self._frame(p, src, ENGINEDATA, p.engine_data(now))]
 
     def tick(self, now=None):
