@@ -33,11 +33,7 @@ namespace Norvator.BC2gui.UI.Dialogs
             InitializeComponent();
 
             Theme theme = ThemeCollection.CurrentTheme;
-            BorderColor = theme.DialogBorderColor;
-            BackColor = theme.DialogBackColor;
-            ForeColor = theme.DialogForeColor;
-            idleButton.ForeColor = cancelButton.ForeColor = theme.ForeColor;
-            idleButton.BackColor = cancelButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, theme.DialogBorderColor, idleButton, cancelButton);
             stopButton.ForeColor = theme.Messages[ErrorLevel.Error].ForeColor;
             stopButton.BackColor = theme.Messages[ErrorLevel.Error].BackColor;
         }

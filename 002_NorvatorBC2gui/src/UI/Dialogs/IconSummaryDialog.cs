@@ -39,11 +39,7 @@ namespace Norvator.BC2gui.UI.Dialogs
             }
 
             Theme theme = ThemeCollection.CurrentTheme;
-            BorderColor = theme.DialogBorderColor;
-            ForeColor = theme.DialogForeColor;
-            BackColor = theme.DialogBackColor;
-            closeButton.ForeColor = theme.ForeColor;
-            closeButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, theme.DialogBorderColor, closeButton);
         }
 
         private void AddHeading(string text)

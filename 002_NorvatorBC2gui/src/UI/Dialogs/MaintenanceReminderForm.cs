@@ -21,13 +21,9 @@ namespace Norvator.BC2gui.UI.Dialogs
             InitializeComponent();
 
             Theme theme = ThemeCollection.CurrentTheme;
-            BorderColor = theme.Messages[ErrorLevel.Info].BackColor;
             titleLabel.ForeColor = theme.Messages[ErrorLevel.Info].ForeColor;
             titleLabel.BackColor = theme.Messages[ErrorLevel.Info].BackColor;
-            BackColor = theme.DialogBackColor;
-            ForeColor = theme.DialogForeColor;
-            okButton.ForeColor = theme.ForeColor;
-            okButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, theme.Messages[ErrorLevel.Info].BackColor, okButton);
         }
 
         private void InitializeComponent()

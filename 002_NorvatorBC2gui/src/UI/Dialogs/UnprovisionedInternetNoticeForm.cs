@@ -31,13 +31,9 @@ namespace Norvator.BC2gui.UI.Dialogs
                 DeviceInfo.FingerPrintFormatted(), data.UnitID);
 
             Theme theme = ThemeCollection.CurrentTheme;
-            BorderColor = theme.Messages[ErrorLevel.Warning].BackColor;
             titleLabel.ForeColor = theme.Messages[ErrorLevel.Warning].ForeColor;
             titleLabel.BackColor = theme.Messages[ErrorLevel.Warning].BackColor;
-            BackColor = theme.DialogBackColor;
-            ForeColor = theme.DialogForeColor;
-            configButton.ForeColor = continueButton.ForeColor = theme.ForeColor;
-            configButton.BackColor = continueButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, theme.Messages[ErrorLevel.Warning].BackColor, configButton, continueButton);
         }
 
         private void InitializeComponent()

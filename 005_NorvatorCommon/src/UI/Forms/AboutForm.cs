@@ -35,11 +35,7 @@ namespace Norvator.Common.UI.Forms
                 Application.CompanyName);
 
             Theme theme = ThemeCollection.CurrentTheme;
-            BorderColor = theme.DialogBorderColor;
-            BackColor = theme.DialogBackColor;
-            ForeColor = theme.DialogForeColor;
-            closeButton.ForeColor = diagnosticsButton.ForeColor = theme.ForeColor;
-            closeButton.BackColor = diagnosticsButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, theme.DialogBorderColor, closeButton, diagnosticsButton);
         }
 
         private void DiagnosticsButton_Click(object sender, EventArgs e)

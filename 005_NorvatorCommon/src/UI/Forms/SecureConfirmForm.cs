@@ -57,11 +57,7 @@ namespace Norvator.Common.UI.Forms
             var colors = theme.Messages[severity == Severity.High ? ErrorLevel.Error : ErrorLevel.Warning];
             titleLabel.ForeColor = colors.ForeColor;
             titleLabel.BackColor = colors.BackColor;
-            BorderColor = colors.BackColor;
-            ForeColor = theme.DialogForeColor;
-            BackColor = theme.DialogBackColor;
-            yesButton.ForeColor = noButton.ForeColor = theme.ForeColor;
-            yesButton.BackColor = noButton.BackColor = theme.BackColor;
+            SetDialogColors(theme, colors.BackColor, yesButton, noButton);
         }
 
         private void InitializeComponent()

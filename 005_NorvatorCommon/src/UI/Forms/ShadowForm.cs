@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using Norvator.Common.UI.Themes;
 
 namespace Norvator.Common.UI.Forms
 {
@@ -33,6 +34,22 @@ namespace Norvator.Common.UI.Forms
                     borderColor = value;
                     Invalidate();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Colours a dialog from the theme: the frame in border, the body in the dialog colours and
+        /// the given buttons in the main colours.
+        /// </summary>
+        protected void SetDialogColors(Theme theme, Color border, params Button[] buttons)
+        {
+            BorderColor = border;
+            BackColor = theme.DialogBackColor;
+            ForeColor = theme.DialogForeColor;
+            foreach (Button button in buttons)
+            {
+                button.ForeColor = theme.ForeColor;
+                button.BackColor = theme.BackColor;
             }
         }
 
