@@ -156,7 +156,8 @@ namespace Norvator.Tests
             data.RequestStart(PumpID, null);
 
             Assert.True(WaitFor(() => gateway.Logged("pump 5 <- START")), gateway.Log + "\n" + DaemonLog);
-            Assert.True(WaitFor(() => pumps.GetPumpByID(PumpID).Start), DaemonLog);
+            // The stand-in cranks for 3 s (Start), then idles.
+            Assert.True(WaitFor(() => pumps.GetPumpByID(PumpID).Start || pumps.GetPumpByID(PumpID).Idle), DaemonLog);
             Assert.False(data.TCP.IsNotYetProvisioned);
         }
 
