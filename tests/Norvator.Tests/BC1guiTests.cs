@@ -117,7 +117,7 @@ namespace Norvator.Tests
                 using (var panel = new Panel(port))
                 {
                     WaitFor(() => panel.Control.unitList.Items.Count == 2);
-                    Assert.True(standIn.Logged("configured: name"));
+                    WaitFor(() => standIn.Logged("configured: name"));
                     Assert.True(panel.Radio.RadioInfo.IsConfigured && panel.Radio.RadioInfo.IsRadioResponsive);
                     // The paired unit is chosen again.
                     Assert.Equal(Unit1, ((RadioItem)panel.Control.unitList.SelectedItem).Address);
@@ -135,15 +135,15 @@ namespace Norvator.Tests
                 BC1Control control = panel.Control;
                 panel.Connect(0);
                 WaitFor(() => control.State == BC1Control.LinkState.Connected);
-                Assert.True(standIn.Logged("BC1 NTPUMP01: connected (low power)"));
+                WaitFor(() => standIn.Logged("BC1 NTPUMP01: connected (low power)"));
                 Assert.Equal(new[] { "NTPUMP01 BC1 UNIT   ", ">Engine      RUNNING", " Speed      1450 RPM", " Pressure     85 PSI" }, control.Lines);
 
                 control.downButton.PerformClick();
                 WaitFor(() => control.Lines[2].StartsWith(">Speed"));
                 control.enterButton.PerformClick();
                 WaitFor(() => control.Lines[0].StartsWith("SPEED"));
-                Assert.True(standIn.Logged("BC1 NTPUMP01: key DOWN"));
-                Assert.True(standIn.Logged("BC1 NTPUMP01: key ENTER"));
+                WaitFor(() => standIn.Logged("BC1 NTPUMP01: key DOWN"));
+                WaitFor(() => standIn.Logged("BC1 NTPUMP01: key ENTER"));
                 Assert.Equal("            1450 RPM", control.Lines[1]);
 
                 control.disconnectButton.PerformClick();
@@ -329,7 +329,7 @@ namespace Norvator.Tests
                 Assert.Equal(BC1Control.LinkState.Connecting, control.State);
                 WaitFor(() => control.State == BC1Control.LinkState.Disconnected);
                 Assert.Equal(new[] { "", "No response from", "NTPUMP02" }, control.Lines);
-                Assert.True(standIn.Logged("BC1 NTPUMP02: connect not answered (silent)"));
+                WaitFor(() => standIn.Logged("BC1 NTPUMP02: connect not answered (silent)"));
             }
 
             Program.Errors[ErrorCondition.R_RadioUnit_DeadOnStart].Active = false;

@@ -142,7 +142,7 @@ namespace Norvator.Tests
             data.RequestStart(PumpID, null);
             Assert.True(WaitFor(() => rpm.Value > 0), radio.Log + "\n" + DaemonLog);
             Assert.Equal(0f, rpm.Value.Value % 25);
-            Assert.True(radio.Logged("pump 5 <- START"));
+            Assert.True(WaitFor(() => radio.Logged("pump 5 <- START")), radio.Log);
         }
 
         [Fact]
