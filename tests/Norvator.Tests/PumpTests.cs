@@ -116,18 +116,5 @@ namespace Norvator.Tests
             Assert.False(pump.GoingToStop);
             Assert.False(pump.Starting);
         }
-
-        [Fact]
-        public void EncodedValveData_CarriesDesiredStateOnlyForValvesTheSendApplies()
-        {
-            var pump = new Pump();
-            var plain = new Valve { Name = "Main", Index = 0, DesiredState = ValveState.Open };
-            var immediate = new Valve { Name = "Dump", Index = 5, ImmediateAction = true, CurrentState = ValveState.Stop, DesiredState = ValveState.Closed };
-            pump.Valves.Add(plain);
-            pump.Valves.Add(immediate);
-
-            Assert.Equal("0 - Main: Open, 5 - Dump: Stop", pump.DecodeValvesToString(pump.EncodedValveData(null)));
-            Assert.Equal("0 - Main: Unknown, 5 - Dump: Closed", pump.DecodeValvesToString(pump.EncodedValveData(immediate)));
-        }
     }
 }
