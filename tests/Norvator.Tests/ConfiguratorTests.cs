@@ -264,6 +264,44 @@ namespace Norvator.Tests
         }
 
         [Fact]
+        public void ShowInFlags_StayOnTheDataPointTheyWereTickedOn()
+        {
+            using (MainForm form = ShowForm(TwoPumps()))
+            {
+                Find<TabControl>(form, "tabs").SelectedIndex = 1;
+                Pump lead = Program.PumpCollection.Pumps[0];
+                var points = Find<ListBox>(form, "dataPointList");
+                Action<DataTypes> select = id => points.SelectedIndex = lead.AllDataPoints.IndexOf(lead[id]);
+
+                select(DataTypes.PressureIn);
+                Find<CheckBox>(form, "showInMainCheck").Checked = true;
+                select(DataTypes.PressureAux1);
+                Find<CheckBox>(form, "showInSidebarCheck").Checked = true;
+                select(DataTypes.RPM);
+                select(DataTypes.PressureOut);
+
+                Assert.Equal(DataTypes.PressureIn, Assert.Single(lead.AllDataPoints, x => x.ShowInMain).ID);
+                Assert.Equal(DataTypes.PressureAux1, Assert.Single(lead.AllDataPoints, x => x.ShowInSidebar).ID);
+                Assert.DoesNotContain(lead.AllDataPoints, x => x.ShowInSummary);
+            }
+        }
+
+        [Fact]
+        public void Exit_AsksAndCloses_WhileARuleRowOffersACalculation()
+        {
+            PumpCollection pumps = TwoPumps();
+            Pump lead = pumps.Pumps[0];
+            lead[DataTypes.PressureOut].Rules.Add(new DisplayRule(lead[DataTypes.PressureOut].Units) { Evaluation = DisplayEvaluation.GreaterThan, Value = 100 });
+            pumps.Computations.Add(new CompositeDataPoint { ID = DataTypes.PressureOut, PumpUniqueIDs = { lead.UniqueID } });
+            MainForm form = ShowForm(pumps);
+            Find<TabControl>(form, "tabs").SelectedIndex = 1;
+            Find<ListBox>(form, "dataPointList").SelectedIndex = lead.AllDataPoints.IndexOf(lead[DataTypes.PressureOut]);
+
+            Assert.Empty(DismissingDialogs(form, form.Close));
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
         public void ImportOfZipWithoutConfigXml_FailsAndKeepsTheCollection()
         {
             string path = Bconfig("noconfig", x => x.CreateEntry("other.xml"));

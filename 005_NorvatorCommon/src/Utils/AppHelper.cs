@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -84,12 +85,18 @@ namespace Norvator.Common.Utils
         }
 
         /// <summary>
-        /// Binds SelectedValue to source.property, written back when the box validates (on leaving
-        /// it); Mono's binding cannot push a change at once while the property is still null.
+        /// Selects source.property's value in the box and writes SelectedValue back on each change.
+        /// No Binding: under Mono one cannot write while the property is still null, and the failed
+        /// write cancels validation, so the form holding the box would not close.
         /// </summary>
         public static void BindDropDownValue(ComboBox box, object source, string property)
         {
-            box.DataBindings.Add(new Binding("SelectedValue", source, property, true));
+            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(source)[property];
+            if (descriptor.GetValue(source) != null)
+            {
+                box.SelectedValue = descriptor.GetValue(source);
+            }
+            box.SelectedValueChanged += (s, e) => descriptor.SetValue(source, box.SelectedValue);
         }
 
         /// <summary>

@@ -48,6 +48,12 @@ namespace Norvator.BC2configurator.UI
 
 			ruleList.SubscribeToEvents(Program.MouseFilter);
 
+			// The boxes write to the selected data point themselves: under Mono a binding taken out
+			// by DataBindings.Clear still writes, so each data point shown would take the boxes' state.
+			showInMainCheck.CheckedChanged += (s, e) => { if (SelectedDataPoint != null) SelectedDataPoint.ShowInMain = showInMainCheck.Checked; };
+			showInSidebarCheck.CheckedChanged += (s, e) => { if (SelectedDataPoint != null) SelectedDataPoint.ShowInSidebar = showInSidebarCheck.Checked; };
+			showInSummaryCheck.CheckedChanged += (s, e) => { if (SelectedDataPoint != null) SelectedDataPoint.ShowInSummary = showInSummaryCheck.Checked; };
+
 			savedSnapshot = Program.ImportSuccess ? null : Snapshot();
 			ShowCollection();
 		}
@@ -126,7 +132,6 @@ namespace Norvator.BC2configurator.UI
 		{
 			foreach (CheckBox box in new[] { showInMainCheck, showInSidebarCheck, showInSummaryCheck })
 			{
-				box.DataBindings.Clear();
 				box.Enabled = dp != null;
 			}
 			addRuleButton.Enabled = dp != null;
@@ -139,9 +144,9 @@ namespace Norvator.BC2configurator.UI
 
 			if (dp != null)
 			{
-				showInMainCheck.BindCheckBox(dp, "ShowInMain");
-				showInSidebarCheck.BindCheckBox(dp, "ShowInSidebar");
-				showInSummaryCheck.BindCheckBox(dp, "ShowInSummary");
+				showInMainCheck.Checked = dp.ShowInMain;
+				showInSidebarCheck.Checked = dp.ShowInSidebar;
+				showInSummaryCheck.Checked = dp.ShowInSummary;
 				foreach (DisplayRule rule in dp.Rules)
 				{
 					AddRuleRow(dp, rule);
