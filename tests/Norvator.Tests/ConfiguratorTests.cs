@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing.Design;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -299,6 +301,31 @@ namespace Norvator.Tests
 
             Assert.Empty(DismissingDialogs(form, form.Close));
             Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void PumpGrid_EditsValvesInItsCollectionEditor_AndSaveWritesThem()
+        {
+            using (new StoredConfig())
+            using (MainForm form = ShowForm(TwoPumps()))
+            {
+                object pump = Find<PropertyGrid>(form, "pumpGrid").SelectedObject;
+                PropertyDescriptor valves = TypeDescriptor.GetProperties(pump)["Valves"];
+                Assert.IsAssignableFrom<CollectionEditor>(valves.GetEditor(typeof(UITypeEditor)));
+                var drain = new Valve { Name = "DRAIN", ImmediateAction = true };
+                var boom = new Valve { Name = "BOOM", Index = 1, IsProportional = true };
+                // As the grid's expanded colour row sets it.
+                TypeDescriptor.GetProperties(drain.CloseStateColor)["State"].SetValue(drain.CloseStateColor, ValveButtonTypeState.Red);
+                ((List<Valve>)valves.GetValue(pump)).AddRange(new[] { drain, boom });
+                Find<Button>(form, "saveButton").PerformClick();
+
+                Valve[] read = PumpCollection.ReadFromAppData().Pumps[0].Valves.ToArray();
+                Assert.Equal(new[] { "DRAIN", "BOOM" }, read.Select(x => x.Name));
+                Assert.True(read[0].ImmediateAction);
+                Assert.True(read[1].IsProportional);
+                Assert.Equal(ValveButtonTypeState.Red, read[0].CloseStateColor.State);
+                Assert.Equal(ValveButtonTypeState.Default, read[1].CloseStateColor.State);
+            }
         }
 
         [Fact]

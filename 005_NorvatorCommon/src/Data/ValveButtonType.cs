@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using Norvator.Common.UI.Controls;
 using Norvator.Common.Utils;
@@ -6,11 +7,13 @@ namespace Norvator.Common.Data
 {
     /// <summary>
     /// A valve button colour choice paired with the colour it was stored with. Themes look the
-    /// colours up by State; Color is kept so the "State #hex" attribute round-trips.
+    /// colours up by State; Color is kept so the "State #hex" attribute round-trips. A property grid
+    /// edits both in place, so each valve gets its own Default.
     /// </summary>
+    [TypeConverter(typeof(ExpandableObjectConverter))]
     public class ValveButtonType : IColor
     {
-        public static ValveButtonType Default { get; private set; } = new ValveButtonType(ValveButtonTypeState.Default, Color.Transparent);
+        public static ValveButtonType Default => new ValveButtonType(ValveButtonTypeState.Default, Color.Transparent);
 
         public ValveButtonTypeState State { get; set; } = ValveButtonTypeState.Default;
 

@@ -1,14 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
+using Norvator.Common.Data;
 
 namespace Norvator.BC2configurator.UI
 {
 	/// <summary>
 	/// Lets a PropertyGrid show only the properties an object stores as XML attributes, i.e. its
-	/// saved settings; a pump's live state and the collection's lists stay out of the grid. Edits go
-	/// straight to the wrapped object.
+	/// saved settings, and a pump's valves (edited in the grid's collection editor); a pump's live
+	/// state and the collection's lists stay out of the grid. Edits go straight to the wrapped object.
 	/// </summary>
 	/// <remarks>
 	/// The view stays the owner of its properties: Mono's grid puts a property's owner in place of
@@ -38,7 +40,7 @@ namespace Norvator.BC2configurator.UI
 		{
 			return new PropertyDescriptorCollection(base.GetProperties(attributes)
 				.Cast<PropertyDescriptor>()
-				.Where(x => x.Attributes[typeof(XmlAttributeAttribute)] != null)
+				.Where(x => x.Attributes[typeof(XmlAttributeAttribute)] != null || x.PropertyType == typeof(List<Valve>))
 				.Select(x => new StoredSetting(x, instance))
 				.ToArray());
 		}
