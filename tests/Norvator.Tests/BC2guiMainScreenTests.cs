@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Norvator.BC2gui;
 using Norvator.BC2gui.UI.Controls;
@@ -131,6 +133,23 @@ namespace Norvator.Tests
                     Assert.Equal(theme.StatusBackColor, tiles[1].BackColor);
                 }
             }
+        }
+
+        [Fact]
+        public void ValueLabel_ValuesArrivingAfterItsWindowClosedAreIgnored()
+        {
+            Pump pump = TwoPumps().Pumps[0];
+            var form = new Form();
+            form.Controls.Add(new ValueLabel(pump[DataTypes.RPM], pump));
+            form.Show();
+            form.Close();
+
+            // The communication thread keeps delivering while the program ends.
+            Exception error = null;
+            var comm = new Thread(() => error = Record.Exception(() => pump[DataTypes.RPM].Raw = 40));
+            comm.Start();
+            comm.Join();
+            Assert.Null(error);
         }
 
         [Fact]

@@ -330,7 +330,10 @@ namespace Norvator.Tests
         {
             pump.ResumeRecircEnabled = true;
             pump.ResumeHydraulicDelay = 0;
+            // As MainForm.Populate: the first pump is shown before its machine exists.
+            Show(pump);
             pump.InitPumpStir();
+            Assert.True(Find<Panel>(panel, "pumpStirPanel").Visible);
             var states = new List<PumpStirStateMachine.State>();
             var done = new ManualResetEventSlim();
             pump.PumpStir.OnPumpStirStateChanged += (s, e) =>
@@ -344,7 +347,6 @@ namespace Norvator.Tests
                     done.Set();
                 }
             };
-            Show(pump);
 
             Find<Button>(panel, "pumpButton").PerformClick();
 

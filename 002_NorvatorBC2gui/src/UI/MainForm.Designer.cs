@@ -500,6 +500,17 @@ namespace Norvator.BC2gui.UI
             }
         }
 
+        /// <summary>
+        /// The looping alarm and the ☰ drop-down are not among the form's controls, so they end
+        /// with it; a looping alarm kept the process running after the window closed.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            soundPlayer.Stop();
+            actionsContext.Dispose();
+            base.OnFormClosed(e);
+        }
+
         private bool BeginUpdateProcedure()
         {
             try

@@ -88,7 +88,9 @@ namespace Norvator.BC2gui.UI.Controls
             selectedRPM = pump.CommandedRPM > 0 ? LimitRPM(pump.CommandedRPM) : StaticProperties.MIN_RPM;
             cruiseMin = pump.PressureMinReportedByEC ?? 0;
             cruiseMax = pump.PressureMaxReportedByEC ?? 0;
-            pumpStirPanel.Visible = pump.ResumeRecircEnabled && pump.PumpStir != null;
+            // MainForm selects the first pump before it starts the pumps' PUMP/STIR machines, which
+            // exist by the time a button is pressed.
+            pumpStirPanel.Visible = pump.ResumeRecircEnabled;
 
             PopulateMainValues();
             PopulateValves();

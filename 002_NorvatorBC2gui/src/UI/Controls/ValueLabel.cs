@@ -39,13 +39,23 @@ namespace Norvator.BC2gui.UI.Controls
         }
 
         /// <summary>
-        /// Values arrive on the communication thread; the repaint is queued onto the UI thread.
+        /// Values arrive on the communication thread; the repaint is queued onto the UI thread. A
+        /// label without a window (not shown yet, or closed with the program) has nothing to repaint.
         /// </summary>
         private void RefreshValue()
         {
+            if (!IsHandleCreated)
+                return;
             if (InvokeRequired)
             {
-                BeginInvoke(new MethodInvoker(Invalidate));
+                try
+                {
+                    BeginInvoke(new MethodInvoker(Invalidate));
+                }
+                catch (InvalidOperationException)
+                {
+                    // The UI thread destroyed the window after the check above.
+                }
                 return;
             }
             Invalidate();
