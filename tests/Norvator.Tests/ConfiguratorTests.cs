@@ -293,11 +293,20 @@ namespace Norvator.Tests
         {
             PumpCollection pumps = TwoPumps();
             Pump lead = pumps.Pumps[0];
-            lead[DataTypes.PressureOut].Rules.Add(new DisplayRule(lead[DataTypes.PressureOut].Units) { Evaluation = DisplayEvaluation.GreaterThan, Value = 100 });
             pumps.Computations.Add(new CompositeDataPoint { ID = DataTypes.PressureOut, PumpUniqueIDs = { lead.UniqueID } });
+            pumps.Computations.Add(new CompositeDataPoint { ID = DataTypes.PressureOut, PumpUniqueIDs = { lead.UniqueID } });
+            string source = pumps.Computations[1].UniqueID;
+            var rule = new DisplayRule(lead[DataTypes.PressureOut].Units) { Evaluation = DisplayEvaluation.GreaterThan, CompositeSource = source };
+            lead[DataTypes.PressureOut].Rules.Add(rule);
             MainForm form = ShowForm(pumps);
             Find<TabControl>(form, "tabs").SelectedIndex = 1;
-            Find<ListBox>(form, "dataPointList").SelectedIndex = lead.AllDataPoints.IndexOf(lead[DataTypes.PressureOut]);
+            var points = Find<ListBox>(form, "dataPointList");
+            points.SelectedIndex = lead.AllDataPoints.IndexOf(lead[DataTypes.PressureOut]);
+            Assert.Equal(source, Find<ComboBox>(form, "calcComboBox").SelectedValue);
+            // Rows are rebuilt on each selection; the rule keeps its source.
+            points.SelectedIndex = 0;
+            points.SelectedIndex = lead.AllDataPoints.IndexOf(lead[DataTypes.PressureOut]);
+            Assert.Equal(source, rule.CompositeSource);
 
             Assert.Empty(DismissingDialogs(form, form.Close));
             Assert.True(form.IsDisposed);
