@@ -92,9 +92,10 @@ namespace Norvator.Common.Utils
         public static void BindDropDownValue(ComboBox box, object source, string property)
         {
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(source)[property];
-            if (descriptor.GetValue(source) != null)
+            object value = descriptor.GetValue(source);
+            if (value != null)
             {
-                box.SelectedValue = descriptor.GetValue(source);
+                box.SelectedValue = value;
             }
             box.SelectedValueChanged += (s, e) => descriptor.SetValue(source, box.SelectedValue);
         }
