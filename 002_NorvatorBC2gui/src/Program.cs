@@ -609,9 +609,9 @@ namespace Norvator.BC2gui
         {
             if (e is ConfigurationErrorsException cee)
             {
-                // The file name comes from the inner exception, which is cast to
-                // ConfigurationErrorsException.
-                string configPath = ((ConfigurationErrorsException)cee.InnerException).Filename;
+                // The file name comes from the inner exception when it is a
+                // ConfigurationErrorsException, else from the exception itself.
+                string configPath = (cee.InnerException as ConfigurationErrorsException)?.Filename ?? cee.Filename;
                 DialogResult dr =
                     MessageBox.Show(
                         string.Format(

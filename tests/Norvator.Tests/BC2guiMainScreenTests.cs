@@ -136,6 +136,28 @@ namespace Norvator.Tests
         }
 
         [Fact]
+        public void PumpControl_BannerShowsAPumpStartingOrUpdating()
+        {
+            PumpCollection pumps = TwoPumps();
+            using (var list = new PumpControlList())
+            {
+                list.AddPump(pumps[0]);
+                var tile = (PumpControl)Tiles(list).Single();
+                Control banner = tile.Controls.Find("pumpLabelName", true).Single();
+                Theme theme = ThemeCollection.CurrentTheme;
+
+                pumps[0].CommandedToStart = true;
+                tile.ApplyTheme(theme);
+                Assert.Equal(theme.StartingBackColor[Program.Blink], banner.BackColor);
+
+                pumps[0].CommandedToStart = false;
+                pumps[0].UpdateRequested = true;
+                tile.ApplyTheme(theme);
+                Assert.Equal(theme.UpdatingBackColor[Program.Blink], banner.BackColor);
+            }
+        }
+
+        [Fact]
         public void ValueLabel_ValuesArrivingAfterItsWindowClosedAreIgnored()
         {
             Pump pump = TwoPumps().Pumps[0];

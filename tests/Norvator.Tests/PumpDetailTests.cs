@@ -300,12 +300,19 @@ namespace Norvator.Tests
                 Assert.True(Find<SliderCheckBox>(dialog, "presetStopShortcutCheck").Enabled);
             }
 
-            // A valve running direction B opens the dialog on B.
+            // A valve running direction B at raw 120 of 200 opens the dialog on B at 60 %.
             valve.ReportedState = ValveState.Closed;
-            using (var dialog = new SetExtendedOutputDialog(pump, valve))
+            valve.ReportedSpeedB = 120;
+            SetExtendedOutputDialog closed;
+            using (var dialog = closed = new SetExtendedOutputDialog(pump, valve))
             {
                 Assert.Equal(ValveState.Closed, dialog.SelectedValveState);
+                Assert.Equal(60, dialog.SelectedSpeed);
             }
+            // A closed dialog leaves nothing behind on the valve's presets, and its blink timer stops.
+            var handlers = (System.ComponentModel.PropertyChangedEventHandler)typeof(OutputPreset).GetField("PropertyChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(valve.ExtendedOutputPreset1);
+            Assert.DoesNotContain(handlers?.GetInvocationList() ?? new Delegate[0], x => x.Target == closed);
+            Assert.False(((System.Windows.Forms.Timer)typeof(SetExtendedOutputDialog).GetField("blinkTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(closed)).Enabled);
         }
 
         [Fact]

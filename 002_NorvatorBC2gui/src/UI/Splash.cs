@@ -37,8 +37,6 @@ namespace Norvator.BC2gui.UI
         /// </summary>
         private void Splash_Load(object sender, EventArgs e)
         {
-            LoadingMessage.Top = this.Height - 30;
-            LoadingMessage.Width = this.Width;
             LoadingMessage.Left = 30;
             LoadingMessage.ForeColor = Color.White;
             LoadingMessage.BackColor = Color.Black;
@@ -47,6 +45,8 @@ namespace Norvator.BC2gui.UI
             BackgroundImage = Resources.Splash;
             this.Size = BackgroundImage.Size;
             this.CenterToScreen();
+            LoadingMessage.Top = this.Height - 30;
+            LoadingMessage.Width = this.Width;
             pictureBox1.Top = 0;
             pictureBox1.Left = 0;
             pictureBox1.Size = this.Size;

@@ -188,7 +188,7 @@ namespace Norvator.BC2gui.UI.Controls
 				pumpLabelName.ForeColor = ThemeCollection.CurrentTheme.StartCountDownForeColor[Program.Blink];
 			}
 			// In this chain, stopping and stopped outrank commanded speed, cruise and idle;
-			// selection colours show only when no state applies.
+			// selection colours show only when no state of either chain applies.
 			if (pump.GoingToStop)
 			{
 				pumpLabelName.BackColor = ThemeCollection.CurrentTheme.StoppingBackColor[Program.Blink];
@@ -236,6 +236,10 @@ namespace Norvator.BC2gui.UI.Controls
 				pumpLabelName.Text = $"I-{pump.Name}";
 				pumpLabelName.BackColor = ThemeCollection.CurrentTheme.IdlingBackColor;
 				pumpLabelName.ForeColor = ThemeCollection.CurrentTheme.IdlingForeColor;
+			}
+			else if (pump.UpdateRequested || pump.CommandedToStart || pump.Starting)
+			{
+				// The updating or starting colours set above stay.
 			}
 			else if (Selected)
 			{

@@ -122,6 +122,11 @@ namespace Norvator.BC2gui.UI.Dialogs {
             this.valve.ValveConfirmation += Valve_ValveConfirmation;
 
             valve.GetCurrentKnownValveState(out ValveState currentState, out int currentSpeed);
+            // currentSpeed is a share of 0..255; the dialog starts from the running speed in the
+            // valve's user percent.
+            if (currentSpeed > 0) {
+                selectedSpeed = currentState == ValveState.Open ? valve.ExtendedOutputMapToUserValueA(valve.ReportedSpeedA.Value) : valve.ExtendedOutputMapToUserValueB(valve.ReportedSpeedB.Value);
+            }
 
             // The designer text is "{0}, {1}", filled with the pump and valve names.
             titleText.Text = string.Format(titleText.Text, pump.Name, valve.Name);
@@ -178,8 +183,9 @@ namespace Norvator.BC2gui.UI.Dialogs {
                     break;
             }
 
-            // Runs for the dialog's lifetime. Ticks do nothing while every blink counter is zero.
-            blinkTimer = new Timer();
+            // Runs for the dialog's lifetime and is disposed with it. Ticks do nothing while every
+            // blink counter is zero.
+            blinkTimer = new Timer(components);
             blinkTimer.Tick += BlinkTimer_Tick;
             blinkTimer.Interval = 250;
             blinkTimer.Start();
@@ -660,6 +666,13 @@ namespace Norvator.BC2gui.UI.Dialogs {
             }
             if (disposing && valve != null) {
                 valve.ValveConfirmation -= Valve_ValveConfirmation;
+                valve.ExtendedOutputPresetA.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPresetB.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPresetStop.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPreset1.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPreset2.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPreset3.PropertyChanged -= OutputPreset_PropertyChanged;
+                valve.ExtendedOutputPreset4.PropertyChanged -= OutputPreset_PropertyChanged;
             }
             base.Dispose(disposing);
         }
