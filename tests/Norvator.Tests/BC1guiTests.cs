@@ -114,9 +114,12 @@ namespace Norvator.Tests
                 }
                 Assert.Equal(standIn.Address, port);
 
+                Program.Errors[ErrorCondition.R_COMM_ConnectionLostDuringStartup].Active = true;
                 using (var panel = new Panel(port))
                 {
                     WaitFor(() => panel.Control.unitList.Items.Count == 2);
+                    // The radio answered, so a startup loss no longer stands.
+                    Assert.False(Program.Errors[ErrorCondition.R_COMM_ConnectionLostDuringStartup].Active);
                     WaitFor(() => standIn.Logged("configured: name"));
                     Assert.True(panel.Radio.RadioInfo.IsConfigured && panel.Radio.RadioInfo.IsRadioResponsive);
                     // The paired unit is chosen again.
@@ -220,22 +223,22 @@ namespace Norvator.Tests
         #region Frames
 
         [DllImport("libc", SetLastError = true)]
-        private static extern int posix_openpt(int flags);
+        internal static extern int posix_openpt(int flags);
 
         [DllImport("libc")]
-        private static extern int grantpt(int fd);
+        internal static extern int grantpt(int fd);
 
         [DllImport("libc")]
-        private static extern int unlockpt(int fd);
+        internal static extern int unlockpt(int fd);
 
         [DllImport("libc")]
-        private static extern IntPtr ptsname(int fd);
+        internal static extern IntPtr ptsname(int fd);
 
         [DllImport("libc")]
         private static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
 
         [DllImport("libc")]
-        private static extern int close(int fd);
+        internal static extern int close(int fd);
 
         private static void Write(int fd, byte[] data)
         {
@@ -265,11 +268,14 @@ namespace Norvator.Tests
                     Write(master, screen.Skip(30).Take(50).ToArray());
                     Write(master, screen.Skip(80).Concat(keepAlive).Concat(refused.Take(4)).ToArray());
                     Write(master, refused.Skip(4).ToArray());
+                    // A whole frame with a radio CC reply right behind it is kept.
+                    Write(master, keepAlive.Concat(new byte[] { 0xCC, 0x05, 0xE1, 0xFF, 0xFF }).ToArray());
 
-                    WaitFor(() => { lock (frames) { return frames.Count == 3; } });
+                    WaitFor(() => { lock (frames) { return frames.Count == 4; } });
                     Assert.Equal(screen, frames[0]);
                     Assert.Equal(keepAlive, frames[1]);
                     Assert.Equal(refused, frames[2]);
+                    Assert.Equal(keepAlive, frames[3]);
                 }
             }
             finally

@@ -148,7 +148,7 @@ namespace Norvator.BC1gui.Comm
 
 		private void RadioInfo_OnBasicConnectedChanged(object sender, BasicConnectionChangedEventArgs e)
 		{
-			if (RadioInfo.BasicConnectionStatus == PhysicalConnectionQuality.Disconnected) {
+			if (RadioInfo.BasicConnectionStatus != PhysicalConnectionQuality.Disconnected) {
 				// The radio worked at least once, so it can't be dead on startup
 				Program.Errors [ErrorCondition.R_RadioUnit_DeadOnStart].Active = false;
 
@@ -489,9 +489,9 @@ namespace Norvator.BC1gui.Comm
 						break;
 					}
 
-					// Any FF FF CC run anywhere in the buffer discards the bytes before the CC.
-					// The remaining bytes are then parsed on the next loop pass, about 10 ms
-					// later.
+					// An FF FF CC run inside the first packet's length discards the bytes before
+					// the CC. The remaining bytes are then parsed on the next loop pass, about
+					// 10 ms later.
 					if (CheckForTrunactedPacket(radioIncoming)) {
 						break;
 					}
@@ -536,7 +536,9 @@ namespace Norvator.BC1gui.Comm
 		private bool CheckForTrunactedPacket(List<byte> data) {
 			int trunucatedAt = -1;
 			// Lead-in is which means it's an unrequested CC type
-			for (int i=0; i<data.Count-3; i++) {
+			// Only a CC inside the first packet's length cuts that packet short; one at or past
+			// its end starts the next packet.
+			for (int i=0; i<data.Count-3 && i+2<data[1]; i++) {
 				// Packets built here end in FF FF, so FF FF followed by CC marks the start of a CC
 				// packet from the radio.
 				if (data[i] == 0xFF && data[i+1] == 0xFF && data[i+2] == DATAPACKET_DISCONNECT) {
