@@ -219,6 +219,15 @@ namespace Norvator.Tests
         }
 
         [Fact]
+        public void ExtCommands_TryParse_TakesRepliesAsNegatedCodes_AndRefusesUnknownCodes()
+        {
+            Assert.True(Norvator.Common.Comm.Extended.ExtCommands.TryParse(BitConverter.GetBytes(unchecked((ushort)-0x2022)), out var cmd, out bool isResponse));
+            Assert.Equal(Norvator.Common.Comm.Extended.bc2_cmd_type.bc2cmd_send_text, cmd);
+            Assert.True(isResponse);
+            Assert.False(Norvator.Common.Comm.Extended.ExtCommands.TryParse(BitConverter.GetBytes((ushort)0x3FFF), out cmd, out isResponse));
+        }
+
+        [Fact]
         public void BC_Interop_ParseExtendedCommand()
         {
             Assert.Equal(new byte[] { 0x05, 0xD0, 0x00, 0xEC, 0x04 }, BC_Interop.ParseExtendedCommand("208 1260"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Norvator.Common.Data;
 using Xunit;
 
@@ -106,6 +107,23 @@ namespace Norvator.Tests
             Set(dp, 180); // 12.4 bar
             Assert.True(dp.EvaluateRules(out rule));
             Assert.Same(high, rule);
+        }
+
+        [Fact]
+        public void CopiedPumpKeepsItsRulesTolerance_AndConditionsCompareWithNull()
+        {
+            var pumps = new PumpCollection();
+            Pump lead = pumps.CreateNew();
+            pumps.Add(lead);
+            DisplayRule rule = Rule(DisplayCondition.Danger, DisplayEvaluation.GreaterThan, 100, DataUnits.PoundsPerSquareInch, 5);
+            lead[DataTypes.PressureOut].Rules.Add(rule);
+
+            Assert.Equal(5f, pumps.CreateCopy(lead)[DataTypes.PressureOut].Rules.Single().Tolerance);
+
+            DisplayCondition none = null;
+            Assert.False(rule.Condition == null);
+            Assert.True(none != rule.Condition);
+            Assert.True(rule.Constraint != null);
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Norvator.Tests
         [Fact]
         public void PumpCollection_SurvivesBconfigExportAndImport()
         {
-            var pumps = new PumpCollection();
+            var pumps = new PumpCollection { BC1PairedWith = new MAC(0x4E, 0x5A, 0x01) };
             Pump pump = pumps.CreateNew();
             pumps.Add(pump);
             pump.Enabled = false;
@@ -42,6 +42,8 @@ namespace Norvator.Tests
                 read = PumpCollection.Read(archive.Entries.First(x => x.Name == "config.xml").Open());
             }
 
+            // Paired with a BC1 unit while no DES key is set.
+            Assert.Equal(pumps.BC1PairedWith, read.BC1PairedWith);
             Pump copy = Assert.Single(read.Pumps);
             Assert.Equal("LEAD", copy.Name);
             Assert.Equal(pump.ID, copy.ID);

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using Xunit;
@@ -197,6 +198,30 @@ namespace Norvator.Tests
         }
 
         [Fact]
+        public void Cli_PollsDoNotPileUpWhileNoPromptShows()
+        {
+            int master = BC1guiTests.posix_openpt(0x102); // O_RDWR | O_NOCTTY, and nothing answers
+            Assert.True(master >= 0 && BC1guiTests.grantpt(master) == 0 && BC1guiTests.unlockpt(master) == 0);
+            try
+            {
+                string path = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(BC1guiTests.ptsname(master));
+                using (var cli = new CLIModule(path))
+                {
+                    string message = "";
+                    Assert.True(cli.TryOpen(path, ref message), message);
+                    var queued = (System.Collections.ICollection)typeof(CLIModule).GetField("outgoingECIOMCommands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cli);
+                    int defaults = queued.Count;
+                    Thread.Sleep(3000);
+                    lock (queued) Assert.Equal(defaults + 1, queued.Count);
+                }
+            }
+            finally
+            {
+                BC1guiTests.close(master);
+            }
+        }
+
+        [Fact]
         public void Internet_RefusedAsNotProvisioned()
         {
             StandIn gateway = Run("gateway.py", "--pumps 5 --unprovisioned");
@@ -238,6 +263,29 @@ namespace Norvator.Tests
 
             Assert.True(WaitFor(() => { lock (rpms) return rpms.Contains(48); }), DaemonLog);
             lock (rpms) Assert.Equal(new decimal[] { 32, 48 }, rpms);
+        }
+
+        [Fact]
+        public void IncomingFrames_AWholePacketBeforeARadioReplyAndAShortFormatReplyLoseNothing()
+        {
+            var rpms = new List<decimal>();
+            Start(Pumps(), attach: () => data.OnPumpChanged += pump => { lock (rpms) rpms.Add(pump[DataTypes.RPM].Raw); });
+
+            // A format support reply with 15 of its 16 CRC bytes, then engine data at 800 rpm.
+            data.DebugInjectTCPIncoming(new byte[] { 23, PumpID, 1, 7, 9, 0x2F, 0x02, 0 }.Concat(new byte[15]).ToArray());
+            data.DebugInjectTCPIncoming(new byte[] { 12, PumpID, 1, 7, 10, 0x15, 0x01, 32, 10, 20, 30, 40 });
+            Assert.True(WaitFor(() => { lock (rpms) return rpms.Contains(32); }), DaemonLog);
+
+            // A whole radio packet ending FF FF with a radio CC reply right behind it.
+            using (var idle = new DataDaemon("", "", "", "localhost", 0, false, false, false, false, false))
+            {
+                byte[] packet = { 0x2A, 12, 0, 0, 0, 0x15, PumpID, 1, 11, 0x01, 0xFF, 0xFF };
+                var buffer = (List<byte>)typeof(DataDaemon).GetField("radioIncoming", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(idle);
+                buffer.AddRange(packet.Concat(new byte[] { 0xCC, 0x05, 0xE1, 0xFF, 0xFF }));
+                var messages = (Queue<byte[]>)typeof(DataDaemon).GetMethod("GetIncomingRadioMessages", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(idle, null);
+                Assert.Equal(packet, messages.Dequeue());
+                Assert.Equal(0xCC, messages.Dequeue()[0]);
+            }
         }
     }
 }

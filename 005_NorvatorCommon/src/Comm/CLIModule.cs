@@ -192,8 +192,11 @@ namespace Norvator.Common.Comm {
 					int length = sp.BytesToRead;
 					byte[] dataBytes = new byte[length];
 					sp.Read(dataBytes, 0, length);
-					incomingBytes.AddRange(dataBytes);
-					processInBuffer();
+					// The loop thread reads the buffer too, in hasPrompt.
+					lock (incomingBytes) {
+						incomingBytes.AddRange(dataBytes);
+						processInBuffer();
+					}
 				}
 			}
 			catch (Exception exDR) {
@@ -226,6 +229,8 @@ namespace Norvator.Common.Comm {
 					responseText = responseText.StripAnsi();
 					incomingBytes.RemoveRange(0, i + 2);
 					recentECIOM.Add(responseText);
+					if (recentECIOM.Count > RECENT_BUFFER_LENGTH)
+						recentECIOM.RemoveAt(0);
 					processResponse(responseText);
 					commandParsed = true;
 				}
@@ -379,9 +384,11 @@ namespace Norvator.Common.Comm {
 
 		private bool hasPrompt(out string promptText) {
 			promptText = string.Empty;
-			if (incomingBytes.Count == 0)
-				return false;
-			try { promptText = Encoding.ASCII.GetString(incomingBytes.ToArray(), 0, incomingBytes.Count); } catch { }
+			lock (incomingBytes) {
+				if (incomingBytes.Count == 0)
+					return false;
+				try { promptText = Encoding.ASCII.GetString(incomingBytes.ToArray(), 0, incomingBytes.Count); } catch { }
+			}
 			return promptText.StartsWith(PROMPT);
 		}
 
@@ -429,10 +436,11 @@ namespace Norvator.Common.Comm {
 						commPort.Open();
 						TimePortOpened = DateTimeOffset.UtcNow;
 						State = CLIConnectionState.PortOpen;
+						errInARow = 0;
 						queueDefaultCommands();
 					} catch (Exception excLoop) {
-						// The first 99 failures are reported, then one summary at the 100th, then
-						// nothing more.
+						// The first 99 failures in a row are reported, then one summary at the
+						// 100th, then nothing more until the port opens again.
 						errInARow++;
 						if (errInARow < 100)
 							OnCLIError(excLoop);
@@ -443,11 +451,14 @@ namespace Norvator.Common.Comm {
 						Thread.Sleep(250);
 				}
 				tryIssueCommand();
-				// The unit is polled every 600 ms unless in maintenance mode.
+				// The unit is polled every 600 ms unless in maintenance mode. A poll still waiting
+				// to be sent is not queued again, so polls do not pile up while no prompt shows.
 				if (!MaintenanceMode && DateTimeOffset.UtcNow > idRequest) {
 					idRequest = DateTimeOffset.UtcNow.AddMilliseconds(600);
+					OutgoingCommand poll = eciomCmd(bc2_cmd_type.bc2par_unit_bc2_internet, 1260);
 					lock (outgoingECIOMCommands)
-						outgoingECIOMCommands.Add(eciomCmd(bc2_cmd_type.bc2par_unit_bc2_internet, 1260));
+						if (!outgoingECIOMCommands.Exists(x => x.Command == poll.Command))
+							outgoingECIOMCommands.Add(poll);
 				}
 				if (!everSeenPrompt && DateTimeOffset.UtcNow > earlyUpdate) {
 					if (commPort.IsOpen) {

@@ -495,7 +495,7 @@ namespace Norvator.Common.Comm
         public void Read(byte[] raw)
         {
             if (raw == null) {
-                throw new ArgumentNullException("Cell sat status data cannot be null.");
+                throw new ArgumentNullException("raw", "Cell sat status data cannot be null.");
             }
             if (raw.Length < MIN_CELL_SATDATA_LENGTH) {
                 string message = String.Format("Cell sat status data is shorter than the expected length. Got: {0} Expected: >= {1}", raw.Length, MIN_CELL_SATDATA_LENGTH);

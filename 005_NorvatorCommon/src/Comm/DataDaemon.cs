@@ -2876,7 +2876,8 @@ namespace Norvator.Common.Comm
             int start = -1;
             if (data[0] != 0xCC)
             {
-                for (int i = 0; i < data.Count - 3; i++)
+                // Only a CC inside the first packet's length cuts that packet short.
+                for (int i = 0; i < data.Count - 3 && i + 2 < data[1]; i++)
                 {
                     if (data[i] == 0xFF && data[i + 1] == 0xFF && data[i + 2] == 0xCC)
                     {
@@ -3315,7 +3316,7 @@ namespace Norvator.Common.Comm
                 pump.DynamicData[(DynamicDataPackageType)i].SupportLevel = (supportFlags & mask) == mask ? DynamicDataInfo.Support.Configured : DynamicDataInfo.Support.NotConfigured;
             }
 
-            if (message.Length < DYNAMIC_DATA_PACKET_LENGTH)
+            if (message.Length < MINIMUM_PROTOCOL_VERSION_LENGTH)
             {
                 Log("Error: unexpected format support packet length for pump {0}. Raw: {1}", pump.NameAndID, ByteHelper.ToHexString(message));
                 return;
@@ -3462,16 +3463,23 @@ namespace Norvator.Common.Comm
 
         private void CellSat_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            SerialPort port = (SerialPort)sender;
-            while (port.BytesToRead != 0)
+            try
             {
-                int count = port.BytesToRead;
-                byte[] data = new byte[count];
-                port.Read(data, 0, count);
-                lock (cellSatIncoming)
+                SerialPort port = (SerialPort)sender;
+                while (port.BytesToRead != 0)
                 {
-                    cellSatIncoming.AddRange(data);
+                    int count = port.BytesToRead;
+                    byte[] data = new byte[count];
+                    port.Read(data, 0, count);
+                    lock (cellSatIncoming)
+                    {
+                        cellSatIncoming.AddRange(data);
+                    }
                 }
+            }
+            catch (Exception exc)
+            {
+                Log("Error retrieving data from cell/sat. {0}", exc.Message);
             }
         }
 
@@ -3877,6 +3885,7 @@ namespace Norvator.Common.Comm
                 if (Radio != null) Radio.Dispose();
                 if (CellSat != null) CellSat.Dispose();
                 if (TCP != null) TCP.Dispose();
+                if (CLI != null) CLI.Dispose();
 
             }
             _disposed = true;

@@ -103,7 +103,7 @@ namespace Norvator.Common.Comm
 		{
 			get
 			{
-				if (index < 0 || index > 3)
+				if (index < 0 || index > 2)
 					throw new IndexOutOfRangeException("MAC radio addresses have 3 bytes.");
 
 				switch (index)

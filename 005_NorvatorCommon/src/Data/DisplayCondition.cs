@@ -63,17 +63,17 @@ namespace Norvator.Common.Data
         }
 
         /// <summary>
-        /// Calls Equals on the left operand, so comparing with a null left side throws instead of
-        /// returning false.
+        /// Two nulls are equal and a null never equals a condition; otherwise state and colour are
+        /// compared.
         /// </summary>
         public static bool operator ==(DisplayCondition x, DisplayCondition y)
         {
-            return x.Equals(y);
+            return Equals(x, y);
         }
 
         public static bool operator !=(DisplayCondition x, DisplayCondition y)
         {
-            return !x.Equals(y);
+            return !Equals(x, y);
         }
 
         public override bool Equals(object obj)

@@ -65,16 +65,17 @@ namespace Norvator.Common.Data
         #endregion
 
         /// <summary>
-        /// Calls Equals on the left operand, so a null left side throws rather than yielding false.
+        /// Two nulls are equal and a null never equals a constraint; otherwise the states are
+        /// compared.
         /// </summary>
         public static bool operator ==(DisplayConstraint x, DisplayConstraint y)
         {
-            return x.Equals(y);
+            return Equals(x, y);
         }
 
         public static bool operator !=(DisplayConstraint x, DisplayConstraint y)
         {
-            return !x.Equals(y);
+            return !Equals(x, y);
         }
 
         public override bool Equals(object obj)

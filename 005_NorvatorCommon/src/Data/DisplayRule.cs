@@ -43,6 +43,7 @@ namespace Norvator.Common.Data
             Constraint = new DisplayConstraint(rule.Constraint);
             Value = rule.Value;
             Units = rule.Units;
+            Tolerance = rule.Tolerance;
         }
 
         #region XML de/serializer functions
@@ -131,13 +132,9 @@ namespace Norvator.Common.Data
             return string.IsNullOrWhiteSpace(CompositeSource);
         }
 
-        /// <summary>
-        /// This is a property, not a method, so it does not follow the ShouldSerialize method
-        /// pattern the other members use.
-        /// </summary>
-        public bool ShouldSerializeSerializationConstraint
+        public bool ShouldSerializeSerializationConstraint()
         {
-            get { return Constraint.State != DisplayConstraintState.Default; }
+            return Constraint.State != DisplayConstraintState.Default;
         }
 
         [XmlAttribute("Tolerance"), DefaultValue(0)]

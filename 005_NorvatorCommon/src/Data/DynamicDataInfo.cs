@@ -208,13 +208,11 @@ namespace Norvator.Common.Data {
                 return this.state;
             }
             set {
-                // Pump is dereferenced for the log line; with no Pump that throws after the state
-                // is stored, so the timestamp below is skipped and only the error is logged.
                 try {
                     if (state != value) {
                         var oldValue = this.state;
                         this.state = value;
-                        Console.WriteLine("Format {0} for {1}: {2}->{3}", ID, this.Pump.NameAndID, oldValue, this.state);
+                        Console.WriteLine("Format {0} for {1}: {2}->{3}", ID, this.Pump?.NameAndID, oldValue, this.state);
                         if (state == RequestState.FormatNeeded) {
                             this.TimeLastRequestedFormat = DateTimeOffset.UtcNow;
                         }

@@ -226,7 +226,7 @@ namespace Norvator.Common.Data
     }
     public bool ShouldSerializeBC1PairedWith()
     {
-      return this.bc1DESKey != Norvator.Common.Comm.MAC.Empty;
+      return this.bc1PairedWith != Norvator.Common.Comm.MAC.Empty;
     }
 
     public void ForgetPumpFormats()
@@ -644,8 +644,8 @@ namespace Norvator.Common.Data
         Indent = true,
         IndentChars = "  "
       };
-      XmlWriter xw = System.Xml.XmlWriter.Create( stream, settings );
-      serializer.Serialize( xw, this, ns );
+      using( XmlWriter xw = System.Xml.XmlWriter.Create( stream, settings ) )
+        serializer.Serialize( xw, this, ns );
     }
 
     /// <summary>

@@ -464,10 +464,10 @@ namespace Norvator.Common.Firmware {
       // Starts at -1 so the first line is stored as 0. ParseMessage.ToString adds 1 when
       // displaying it.
       int lineNumber = -1;
-      // Lines are split on CRLF only, and Trim runs before any test. ToText writes with
-      // AppendLine, which on Windows ends each line with CRLF, so its output splits back into the
-      // same lines. Blank lines are skipped without a message.
-      foreach (var rawline in text.Split(new string[] { "\r\n" }, StringSplitOptions.None)) {
+      // Lines are split on CRLF or LF, and Trim runs before any test. ToText writes with
+      // AppendLine, so its output splits back into the same lines. Blank lines are skipped
+      // without a message.
+      foreach (var rawline in text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None)) {
         lineNumber++;
         string line = rawline.Trim();
         if (!string.IsNullOrEmpty(line)) {
@@ -751,6 +751,14 @@ namespace Norvator.Common.Firmware {
       result = 0;
       if (v == null) {
         return false;
+      }
+      if (v.Contains("x") || v.Contains("X")) {
+        try {
+          result = Convert.ToUInt64(v, 16);
+          return true;
+        } catch {
+          return false;
+        }
       }
       return decimal.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
     }

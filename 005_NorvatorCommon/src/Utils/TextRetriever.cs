@@ -15,10 +15,11 @@ namespace Norvator.Common.Utils
         {
             try
             {
-                HttpClient http = new HttpClient();
-
-                HttpResponseMessage response = await http.GetAsync(url);
-                http.Dispose();
+                HttpResponseMessage response;
+                using (HttpClient http = new HttpClient())
+                {
+                    response = await http.GetAsync(url);
+                }
 
                 if(!response.IsSuccessStatusCode)
                 {

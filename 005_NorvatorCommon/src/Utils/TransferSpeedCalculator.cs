@@ -80,8 +80,8 @@ namespace Norvator.Common.Utils
         {
             // Converts the interval total to bytes per second. With INTERVAL at 1000 ms the count
             // is unchanged.
-            lastSpeed = ((float)counted) * 1000f / INTERVAL;
-            counted = 0;
+            // Read and reset in one step, so bytes recorded meanwhile are not lost.
+            lastSpeed = ((float)System.Threading.Interlocked.Exchange(ref counted, 0)) * 1000f / INTERVAL;
         }
 
         void ComputeAverageSpeed()

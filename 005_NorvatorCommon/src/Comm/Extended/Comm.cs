@@ -48,7 +48,7 @@ namespace Norvator.Common.Comm.Extended
 
             if (!Enum.IsDefined(typeof(bc2_cmd_type), cmd))
             {
-                ok = true;
+                ok = false;
             }
             return ok;
         }

@@ -221,8 +221,10 @@ namespace Norvator.Common.Firmware.Tasks
         {
             if (State != FirmwareTaskState.Running)
                 return;
-            // The exit code has to be read before Dispose, because the Process object cannot
-            // report it afterwards.
+            // Run must have begun the output reads before the process is disposed. The exit
+            // code has to be read before Dispose, because the Process object cannot report it
+            // afterwards.
+            mreSetup.Wait();
             var ret = stm32flash.ExitCode;
             stm32flash.Dispose();
             if (ret == 0)
@@ -289,7 +291,7 @@ namespace Norvator.Common.Firmware.Tasks
     {
         protected Process stm32flash;
         private readonly string stm32flashOptions = "";
-        private ManualResetEventSlim mreSetup;
+        protected ManualResetEventSlim mreSetup;
 
         protected abstract void ProcessErrorDataReceived(object sender, DataReceivedEventArgs e);
         protected abstract void ProcessDataReceived(object sender, DataReceivedEventArgs e);
@@ -306,6 +308,8 @@ namespace Norvator.Common.Firmware.Tasks
         public override void Run()
         {
             base.Run();
+            if (State != FirmwareTaskState.Running)
+                return;
             ReportIndeterminate();
 
             string args = $"{stm32flashOptions} {manager.SerialPortName}";
@@ -410,6 +414,12 @@ namespace Norvator.Common.Firmware.Tasks
             foreach( var item in values )
             {
                 manager.CLI.Send(item.FormattedForCLI());
+            }
+            // With nothing to send no response comes, so the task ends here.
+            if (total == 0)
+            {
+                ReportProgress(1, 1);
+                State = FirmwareTaskState.Success;
             }
         }
 

@@ -47,22 +47,22 @@ namespace Norvator.Common.Firmware.Tasks {
 
 		public bool RequiresDirectCOMPortAccess { get; set; }
 
-		FirmwareTaskState _state = FirmwareTaskState.NotRun;
+		FirmwareTaskState _state = FirmwareTaskState.None;
 		public FirmwareTaskState State {
 			get => _state;
 			set {
 				// Error cannot be replaced by Success, so a late success report cannot hide a
-				// failure. Moving from Error to Running or NotRun is still allowed.
+				// failure. Moving from Error to Running or None is still allowed.
 				if (_state == FirmwareTaskState.Error && value == FirmwareTaskState.Success) return;
 
 				if (_state != value) {
 					Log("[{0}] {1}", Name, value);
-					// Cleanup runs before the new state is stored, so inside Cleanup the State
-					// property still returns the previous value.
-					if (value == FirmwareTaskState.Success || value == FirmwareTaskState.Error || value == FirmwareTaskState.NotRun) {
+					SetField(ref _state, value);
+					// Cleanup runs after the new state is stored, so inside Cleanup the State
+					// property returns the new value.
+					if (value == FirmwareTaskState.Success || value == FirmwareTaskState.Error || value == FirmwareTaskState.None) {
 						Cleanup();
 					}
-					SetField(ref _state, value);
 				}
 			}
 		}
@@ -179,8 +179,9 @@ namespace Norvator.Common.Firmware.Tasks {
 
 		protected override void ProcessExited(object sender, EventArgs e) {
 			if (State != FirmwareTaskState.Running) return;
-			// ExitCode is read before Dispose because the process object cannot report it
-			// afterwards.
+			// Run must have begun the output reads before the process is disposed. ExitCode is
+			// read before Dispose because the process object cannot report it afterwards.
+			mreSetup.Wait();
 			var exit = stm32flash.ExitCode;
 			stm32flash.Dispose();
 			// Exit code 0 means stm32flash found the device in program mode, which is the failure

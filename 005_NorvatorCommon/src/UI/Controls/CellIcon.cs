@@ -171,7 +171,7 @@ namespace Norvator.Common.UI.Controls {
             }
         }
         private Bitmap GetImage() {
-            return ImageFromMode(DrawingMode, false);
+            return ImageFromMode(DrawingMode, blink);
         }
 
         public CellIcon() {
@@ -189,6 +189,10 @@ namespace Norvator.Common.UI.Controls {
                 // the module raises an event. Handlers are attached only when CellSatInfo is
                 // non-null at assignment.
                 if (data != value) {
+                    if (data != null && data.CellSatInfo != null) {
+                        data.CellSatInfo.OnCellChanged -= CellSatInfo_OnSatChanged;
+                        data.CellSatInfo.OnBasicConnectedChanged -= CellSatInfo_OnBasicConnectedChanged;
+                    }
                     data = value;
                     if (Data != null && Data.CellSatInfo != null) {
                         Data.CellSatInfo.OnCellChanged += CellSatInfo_OnSatChanged;

@@ -107,6 +107,7 @@ namespace Norvator.Common.UI.Controls {
 			btn.Tag = preset;
 			SetupButton(btn, preset);
 			btn.Font = new Font("Segoe UI", 12.0F, FontStyle.Bold, GraphicsUnit.Point, 0);
+			btn.Disposed += (s, e) => btn.Font.Dispose();
 			btn.Height = panel.Height;
 			btn.Margin = new Padding(0, 0, 0, 0);
 			btn.Padding = new Padding(0, 0, 0, 0);

@@ -290,6 +290,11 @@ namespace Norvator.Common.UI.Controls
             {
                 if (data != value)
                 {
+                    if (data != null && data.CellSatInfo != null)
+                    {
+                        data.CellSatInfo.OnSatChanged -= CellSatInfo_OnSatChanged;
+                        data.CellSatInfo.OnBasicConnectedChanged -= CellSatInfo_OnBasicConnectedChanged;
+                    }
                     data = value;
                     // Handlers are attached only when the new value and its CellSatInfo are both
                     // non-null. A DataDaemon whose CellSatInfo is null at assignment never drives

@@ -125,8 +125,8 @@ namespace Norvator.Common.UI.Controls
                 // AutoScroll would show the bars, so they are hidden again on every message.
                 // Scrolling then happens only by dragging.
                 NativeMethods.ShowScrollBar(Handle, 3, false);
-                base.WndProc(ref m);
             }
+            base.WndProc(ref m);
         }
     }
 

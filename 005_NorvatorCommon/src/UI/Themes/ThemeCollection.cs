@@ -345,7 +345,7 @@ namespace Norvator.Common.UI.Themes
                     ClosedValveForeColors =
                     {
                         [ValveButtonTypeState.Default] = DarkRed,
-                        [ValveButtonTypeState.Green] = DarkRed,
+                        [ValveButtonTypeState.Green] = DarkGreen,
                         [ValveButtonTypeState.Red] = DarkRed,
                         [ValveButtonTypeState.Blue] = DarkBlue,
                         [ValveButtonTypeState.Grey] = SystemColors.ControlLightLight,
