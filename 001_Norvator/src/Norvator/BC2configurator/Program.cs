@@ -220,7 +220,9 @@ namespace Norvator.BC2configurator {
                         // The collection is cleared first, so a failed load leaves it null instead
                         // of holding the previous config.
                         PumpCollection = null;
-                        LoadConfig(foundEntry.Open());
+                        using(var entryStream = foundEntry.Open()) {
+                            LoadConfig(entryStream);
+                        }
                     }
                     catch(InvalidDataException ex) {
                         MessageBox.Show("Error importing configuration - file corruption is suspected:\r\n\r\n" + ex.Message, "Import Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
