@@ -110,15 +110,18 @@ namespace Norvator.Tests
         }
 
         [Fact]
-        public void CopiedPumpKeepsItsRulesTolerance_AndConditionsCompareWithNull()
+        public void CopiedPumpKeepsItsRulesToleranceAndValveKinds_AndConditionsCompareWithNull()
         {
             var pumps = new PumpCollection();
             Pump lead = pumps.CreateNew();
             pumps.Add(lead);
             DisplayRule rule = Rule(DisplayCondition.Danger, DisplayEvaluation.GreaterThan, 100, DataUnits.PoundsPerSquareInch, 5);
             lead[DataTypes.PressureOut].Rules.Add(rule);
+            lead.Valves.Add(new Valve { Name = "Boom", Index = 1, IsProportional = true });
 
-            Assert.Equal(5f, pumps.CreateCopy(lead)[DataTypes.PressureOut].Rules.Single().Tolerance);
+            Pump copy = pumps.CreateCopy(lead);
+            Assert.Equal(5f, copy[DataTypes.PressureOut].Rules.Single().Tolerance);
+            Assert.True(copy.Valves.Single().IsProportional);
 
             DisplayCondition none = null;
             Assert.False(rule.Condition == null);

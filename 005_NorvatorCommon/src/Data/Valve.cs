@@ -461,6 +461,18 @@ namespace Norvator.Common.Data
             CloseStateText = valve.CloseStateText;
             ImmediateAction = valve.ImmediateAction;
             Index = valve.Index;
+            IsProportional = valve.IsProportional;
+            IsDirectional = valve.IsDirectional;
+            HasFeedback = valve.HasFeedback;
+            MustStopBeforeReversing = valve.MustStopBeforeReversing;
+            ShowActuatorPositionAsFeedback = valve.ShowActuatorPositionAsFeedback;
+            AutoReset = valve.AutoReset;
+            SerializationOpenStateColor = valve.SerializationOpenStateColor;
+            SerializationCloseStateColor = valve.SerializationCloseStateColor;
+            ExtendedOutputAScaleMin = valve.ExtendedOutputAScaleMin;
+            ExtendedOutputAScaleMax = valve.ExtendedOutputAScaleMax;
+            ExtendedOutputBScaleMin = valve.ExtendedOutputBScaleMin;
+            ExtendedOutputBScaleMax = valve.ExtendedOutputBScaleMax;
         }
         [XmlAttribute]
         public string Name { get; set; }
