@@ -467,8 +467,8 @@ namespace Norvator.Common.Data
             MustStopBeforeReversing = valve.MustStopBeforeReversing;
             ShowActuatorPositionAsFeedback = valve.ShowActuatorPositionAsFeedback;
             AutoReset = valve.AutoReset;
-            SerializationOpenStateColor = valve.SerializationOpenStateColor;
-            SerializationCloseStateColor = valve.SerializationCloseStateColor;
+            OpenStateColor = new ValveButtonType(valve.OpenStateColor.State, valve.OpenStateColor.Color);
+            CloseStateColor = new ValveButtonType(valve.CloseStateColor.State, valve.CloseStateColor.Color);
             ExtendedOutputAScaleMin = valve.ExtendedOutputAScaleMin;
             ExtendedOutputAScaleMax = valve.ExtendedOutputAScaleMax;
             ExtendedOutputBScaleMin = valve.ExtendedOutputBScaleMin;
