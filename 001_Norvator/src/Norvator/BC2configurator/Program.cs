@@ -38,7 +38,7 @@ namespace Norvator.BC2configurator {
             // only allow a single instance
             if(!StaticProperties.CONFIG_MUTEX.WaitOne(TimeSpan.Zero, true)) {
                 // try to bring the main form of the existing instance to focus if one exists
-                NativeMethods.PostMessage((IntPtr)0xFFFF, NativeMethods.WM_SHOWME, IntPtr.Zero, IntPtr.Zero);
+                NativeMethods.PostMessage((IntPtr)NativeMethods.HWND_BROADCAST, NativeMethods.WM_SHOWME, IntPtr.Zero, IntPtr.Zero);
             }
             else {
                 // The mutex is held for the whole run of the main window, so a second launch
