@@ -133,18 +133,18 @@ namespace Norvator.BC2configurator.UI.Controls
 
 		private void ValidateValue(object sender, ConvertEventArgs e)
 		{
-			Binding box = sender as Binding;
+			Binding binding = sender as Binding;
 
 			// Non-integer text leaves e.Value unchanged and only shows an error on the bound
 			// control; integers are stored as int.
 			if (int.TryParse((string)e.Value, out int value))
 			{
 				e.Value = value;
-				errorProvider.SetError(box.Control, string.Empty);
+				errorProvider.SetError(binding.Control, string.Empty);
 			}
 			else
 			{
-				errorProvider.SetError(box.Control, "Value must be a number.");
+				errorProvider.SetError(binding.Control, "Value must be a number.");
 			}
 		}
 
