@@ -83,18 +83,18 @@ namespace Norvator.RadioCheck.UI.Controls
         private void DrawBar(int index, RadioItemHistory value, Graphics g, float pixelsPerDataPoint,
             Rectangle chartBounds, Brush normalBrush, Brush cableIssueBrush)
         {
-            float pollicy = 0f;
+            float strength = 0f;
 
             if (ShowValue == DisplayValue.TX)
             {
-                pollicy = value.TX;
+                strength = value.TX;
             }
             else if (ShowValue == DisplayValue.RX)
             {
-                pollicy = value.RX;
+                strength = value.RX;
             }
 
-            float bartop = (pollicy / 255f) * chartBounds.Height;
+            float bartop = (strength / 255f) * chartBounds.Height;
 
             float barleft = chartBounds.Right - (index * pixelsPerDataPoint);
             float barright = barleft - pixelsPerDataPoint;
