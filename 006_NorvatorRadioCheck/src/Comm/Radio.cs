@@ -421,7 +421,7 @@ namespace Norvator.RadioCheck.Comm
             //DO NOT WRITE the global PassCode...
             byte[] unitName = BC_Interop.FormatRadioNameForRadioSettings(
                 Program.Pumps.BC1Name, 
-                (int)Program.Pumps.UnitID);
+                Program.Pumps.UnitID);
             // Takes exactly eight name bytes; the formatted name must hold at least eight.
             Array.Copy(unitName, 0, configMessage, 3, 8);
 
