@@ -109,7 +109,7 @@ namespace Norvator.BC2gui.UI.Controls
                         Rectangle.FromLTRB( // client rectangle
                         (int)System.Math.Floor(p) + borderW, // right side of OK indicator
                         borderW, // top
-                        (int)w - borderW, // right, leaving enough space for the border
+                        w - borderW, // right, leaving enough space for the border
                         Height - borderW)); // visible height minus room for the border
 
             }
