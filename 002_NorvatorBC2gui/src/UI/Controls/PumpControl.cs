@@ -75,10 +75,10 @@ namespace Norvator.BC2gui.UI.Controls
 				// With three 100x20 labels, height is 20+20+30 = 70 and width is 100+10 = 110 from
 				// the widest outer box.
 				height += v.Height + v.Margin.Top + v.Margin.Bottom;
-				int deviceWidth = v.Width + v.Margin.Left + v.Margin.Right;
+				int outerWidth = v.Width + v.Margin.Left + v.Margin.Right;
 
-				if (deviceWidth > width)
-					width = deviceWidth;
+				if (outerWidth > width)
+					width = outerWidth;
 			}
 
 			// A tile with no data points still gets 24 px below the name banner.
