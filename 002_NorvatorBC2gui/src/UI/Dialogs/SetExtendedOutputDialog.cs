@@ -396,22 +396,22 @@ namespace Norvator.BC2gui.UI.Dialogs {
         }
 
         private void aMinButton_Click(object sender, EventArgs e) {
-            selectedSpeed = 0;
+            selectedSpeed = MIN_SPEED;
             Populate();
         }
 
         private void bMinButton1_Click(object sender, EventArgs e) {
-            selectedSpeed = 0;
+            selectedSpeed = MIN_SPEED;
             Populate();
         }
 
         private void aMaxButton_Click(object sender, EventArgs e) {
-            selectedSpeed = 100;
+            selectedSpeed = MAX_SPEED;
             Populate();
         }
 
         private void bMaxButton_Click(object sender, EventArgs e) {
-            selectedSpeed = 100;
+            selectedSpeed = MAX_SPEED;
             Populate();
 
         }
