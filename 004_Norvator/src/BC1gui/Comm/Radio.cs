@@ -326,7 +326,7 @@ namespace Norvator.BC1gui.Comm
 			byte[] blah = new byte[l];
 			blah[0] = DATAPACKET_DISCONNECT;
 			blah[1] = (byte) l;
-			blah[2] = (byte) (RADIO_COMMAND_SEARCH);
+			blah[2] = RADIO_COMMAND_SEARCH;
 			blah[3] = 0xFF;
 			blah[4] = 0xFF;
 			SafeWrite(blah, l, true);
@@ -513,10 +513,9 @@ namespace Norvator.BC1gui.Comm
 
 			data[0] = GetDataPacketType();
 			data[1] = l;
-			// Bytes 2 and 3 hold the value that Refuse takes as tries. 0x10 here matches
-			// BUTTON_TRIES.
-			data[2] = 0x10;
-			data[3] = 0x10;
+			// Bytes 2 and 3 hold the value that Refuse takes as tries.
+			data[2] = BUTTON_TRIES;
+			data[3] = BUTTON_SESSION_COUNT_REFRESH;
 
 			data[4] = address[0];
 			data[5] = address[1];
@@ -575,8 +574,8 @@ namespace Norvator.BC1gui.Comm
 
 			blah[0] = GetDataPacketType();
 			blah[1] = l;
-			blah[2] = 0x08;
-			blah[3] = 0x08;
+			blah[2] = DEFAULT_TRIES;
+			blah[3] = DEFAULT_SESSION_COUNT_REFRESH;
 
 			blah[4] = address[0];
 			blah[5] = address[1];
@@ -649,8 +648,8 @@ namespace Norvator.BC1gui.Comm
 
 			blah[0] = GetDataPacketType();
 			blah[1] = l;
-			blah[2] = 0x08;
-			blah[3] = 0x08;
+			blah[2] = DEFAULT_TRIES;
+			blah[3] = DEFAULT_SESSION_COUNT_REFRESH;
 
 			blah[4] = address[0];
 			blah[5] = address[1];

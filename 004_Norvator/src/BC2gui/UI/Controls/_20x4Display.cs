@@ -167,7 +167,7 @@ namespace Norvator.BC2gui.UI.Controls
         public void Clear()
         {
             // Custom glyphs are dropped here too; Write overloads leave them in place.
-            for (int row = 0; row < 4; row++)
+            for (int row = 0; row < NUM_ROWS; row++)
             {
                 for (int col = 0; col < NUM_COLS; col++)
                 {
@@ -325,7 +325,6 @@ namespace Norvator.BC2gui.UI.Controls
 
             float rowHeight = ClientSize.Height / 4.0f;
             float voffset = rowHeight - charSize.Value;
-            float vpadding = charSize.Value;
 
             // Text is drawn without a background, so the whole surface is cleared first.
             g.Clear(BackGroundColor);
@@ -333,7 +332,7 @@ namespace Norvator.BC2gui.UI.Controls
             // The brush and font are created per paint and disposed with it. charSize is used as
             // the font's pixel height.
             using (SolidBrush brush = new SolidBrush(ForeGroundColor))
-            using (Font font = new Font("Courier New", vpadding, FontStyle.Bold, GraphicsUnit.Pixel))
+            using (Font font = new Font("Courier New", charSize.Value, FontStyle.Bold, GraphicsUnit.Pixel))
             {
                 // First draw any custom glyphs...
                 for (int i = 0; i < customCharacters.Count; i++)
@@ -344,7 +343,7 @@ namespace Norvator.BC2gui.UI.Controls
                     // MeasureString adds over all ten. For example, a width of 200 gives a cell
                     // width x of 19, so column 3 starts at 57 + 3.8 = 60.8.
                     SizeF size = g.MeasureString(new string('M', 10), font);
-                    float x = (float)size.Width * 0.95f / 10;
+                    float x = size.Width * 0.95f / 10;
                     float y = c.line * rowHeight + voffset - 0.15f * rowHeight;
 
                     RectangleF rect = new RectangleF(
@@ -387,19 +386,19 @@ namespace Norvator.BC2gui.UI.Controls
         /// <param name="g"></param>
         private void CalculateMetrics(Graphics g)
         {
-            // The measurement is taken at a known 12-pixel size. Text width scales linearly with
+            // The measurement is taken at a known 120-pixel size. Text width scales linearly with
             // font size, so one measurement gives the size for any width.
-            float width = 120;
+            float testFontSize = 120;
             SizeF testStringSize;
 
-            using (Font font = new Font(FontFamily.GenericMonospace, width, FontStyle.Bold, GraphicsUnit.Pixel))
+            using (Font font = new Font(FontFamily.GenericMonospace, testFontSize, FontStyle.Bold, GraphicsUnit.Pixel))
             {
                 // Approximately what the system will try to fit in a single row.
                 testStringSize = g.MeasureString(new string('M', NUM_COLS), font);
             }
             // Gives the pixel size at which 20 characters fill the width. For example, 20 M's
-            // measuring 150 at 12 px on a 400-wide control give 400 * 12 / 150 = 32.
-            charSize = (float)ClientSize.Width * width / (float)testStringSize.Width;
+            // measuring 1500 at 120 px on a 400-wide control give 400 * 120 / 1500 = 32.
+            charSize = (float)ClientSize.Width * testFontSize / testStringSize.Width;
             charHeight = testStringSize.Height;
         }
 
