@@ -281,7 +281,7 @@ namespace Norvator.Common.Comm
         }
 
 
-        private void MessageStop(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state)
+        private void MessageStop(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -300,7 +300,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -320,13 +320,13 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
-                buf[ptr] = 1;
+                buf[ptr] = COMMAND_STOP;
                 ptr++;
 
                 buf[0] = (byte)ptr;
@@ -344,11 +344,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if(transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_STOP, null);
+            if(transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_STOP, null);
 
         }
 
-        private void MessageRequestFormatSupport(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state)
+        private void MessageRequestFormatSupport(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -367,7 +367,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -387,7 +387,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -412,12 +412,12 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_DDP_FLAG_REQUEST, null);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_DDP_FLAG_REQUEST, null);
 
 
         }
 
-        private void MessageIdle(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state)
+        private void MessageIdle(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -436,7 +436,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -456,7 +456,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -480,7 +480,7 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_IDLE, null);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_IDLE, null);
 
 
         }
@@ -530,7 +530,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
-                buf[ptr] = 3;
+                buf[ptr] = COMMAND_START;
                 ptr++;
 
                 buf[0] = (byte)ptr;
@@ -603,7 +603,7 @@ namespace Norvator.Common.Comm
             return success;
         }
 
-        private void MessageDDCommand(TransportType transport, byte unitID, DynamicDataCommandType command, DynamicDataPackageType slot, byte sqID, BaseOutgoingPacket state, byte[] payload)
+        private void MessageDDCommand(TransportType transport, byte destinationID, DynamicDataCommandType command, DynamicDataPackageType slot, byte sqID, BaseOutgoingPacket state, byte[] payload)
         {
             byte[] buf = new byte[256];
             int ptr = 0;
@@ -622,7 +622,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -649,7 +649,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -680,12 +680,12 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, (byte)((byte)command + (byte)slot), payload);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, (byte)((byte)command + (byte)slot), payload);
 
 
         }
 
-        private void MessageDDPFlags(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state, byte[] payload)
+        private void MessageDDPFlags(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state, byte[] payload)
         {
             byte[] buf = new byte[256];
             int ptr = 0;
@@ -704,7 +704,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -731,7 +731,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -761,12 +761,12 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_DDP_FLAG_RESPONSE, payload);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_DDP_FLAG_RESPONSE, payload);
 
 
         }
 
-        private void MessageExtCommand(TransportType transport, byte unitID, string command, byte sqID, BaseOutgoingPacket state)
+        private void MessageExtCommand(TransportType transport, byte destinationID, string command, byte sqID, BaseOutgoingPacket state)
         {
             byte[] chunk = BC_Interop.ParseExtendedCommand(command);
             byte[] extended = new byte[chunk[0] - 1];
@@ -789,7 +789,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -811,7 +811,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -836,11 +836,11 @@ namespace Norvator.Common.Comm
                 }
             }
             
-            if(transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_EXTENDED, extended);
+            if(transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_EXTENDED, extended);
 
         }
 
-        private void MessageSendText(TransportType transport, byte unitID, string message, byte sqID, BaseOutgoingPacket state)
+        private void MessageSendText(TransportType transport, byte destinationID, string message, byte sqID, BaseOutgoingPacket state)
         {
             byte[] array = Encoding.ASCII.GetBytes(message);
 
@@ -861,7 +861,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -883,7 +883,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -908,11 +908,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_SENDTEXT, array);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_SENDTEXT, array);
 
         }
 
-        private void MessageRefresh(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state)
+        private void MessageRefresh(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -931,7 +931,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -951,7 +951,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -975,11 +975,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_REFRESHDATA, null);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_REFRESHDATA, null);
                 
         }
 
-        private void MessageMultiPacket(TransportType transport, byte unitID, ushort requestFlags, byte sqID, BaseOutgoingPacket state)
+        private void MessageMultiPacket(TransportType transport, byte destinationID, ushort requestFlags, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -998,7 +998,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1023,7 +1023,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1053,11 +1053,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_REQUEST_MULTI_PACKETS, new byte[] { (byte)(requestFlags & 0xff), (byte)(requestFlags >> 8) });
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_REQUEST_MULTI_PACKETS, new byte[] { (byte)(requestFlags & 0xff), (byte)(requestFlags >> 8) });
 
         }
 
-        private void MessageMultiFormats(TransportType transport, byte unitID, ushort requestFlags, byte sqID, BaseOutgoingPacket state)
+        private void MessageMultiFormats(TransportType transport, byte destinationID, ushort requestFlags, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -1076,7 +1076,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1101,7 +1101,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1131,7 +1131,7 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_REQUEST_MULTI_FORMATS, new byte[] { (byte)(requestFlags & 0xff), (byte)(requestFlags >> 8) });
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_REQUEST_MULTI_FORMATS, new byte[] { (byte)(requestFlags & 0xff), (byte)(requestFlags >> 8) });
 
         }
 
@@ -1201,7 +1201,7 @@ namespace Norvator.Common.Comm
 
         }
 
-        private void MessageSetSpeed(TransportType transport, byte unitID, int speed, byte sqID, BaseOutgoingPacket state)
+        private void MessageSetSpeed(TransportType transport, byte destinationID, int speed, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -1223,7 +1223,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1245,7 +1245,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1271,11 +1271,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_SETRPM, new byte[] { newRange });
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_SETRPM, new byte[] { newRange });
 
         }
 
-        private void MessageKillPower(TransportType transport, byte unitID, byte sqID, BaseOutgoingPacket state)
+        private void MessageKillPower(TransportType transport, byte destinationID, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -1296,7 +1296,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1318,7 +1318,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1345,12 +1345,12 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_KILLPOWER, new byte[] { exPeriod });
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_KILLPOWER, new byte[] { exPeriod });
 
         }
 
 
-        private void MessageSetValves(TransportType transport, byte unitID, byte[] valveData, byte sqID, BaseOutgoingPacket state)
+        private void MessageSetValves(TransportType transport, byte destinationID, byte[] valveData, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -1369,7 +1369,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1396,7 +1396,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1426,12 +1426,12 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_SETVALVES, valveData);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_SETVALVES, valveData);
 
 
         }
 
-        private void MessageSetExtendedOutput(TransportType transport, byte unitID, byte[] payload, byte sqID, BaseOutgoingPacket state)
+        private void MessageSetExtendedOutput(TransportType transport, byte destinationID, byte[] payload, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[128];
             int ptr = 0;
@@ -1450,7 +1450,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1477,7 +1477,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1507,11 +1507,11 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_SET_EXTENDED_OUTPUT, payload);
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_SET_EXTENDED_OUTPUT, payload);
 
 
         }
-        private void MessageSetCruise(TransportType transport, byte unitID, byte max, byte min, byte sqID, BaseOutgoingPacket state)
+        private void MessageSetCruise(TransportType transport, byte destinationID, byte max, byte min, byte sqID, BaseOutgoingPacket state)
         {
             byte[] buf = new byte[32];
             int ptr = 0;
@@ -1530,7 +1530,7 @@ namespace Norvator.Common.Comm
                 ptr++;
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = sqID;
                 ptr++;
@@ -1554,7 +1554,7 @@ namespace Norvator.Common.Comm
                 ptr++; // Size - we'll populate this later
                 buf[ptr] = UnitID;
                 ptr++;
-                buf[ptr] = unitID;
+                buf[ptr] = destinationID;
                 ptr++;
                 buf[ptr] = Channel;
                 ptr++;
@@ -1582,7 +1582,7 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (transport == TransportType.CLI) CLI.Send(UnitID, unitID, Channel, sqID, COMMAND_SETCRUISE, new byte[] { max, min });
+            if (transport == TransportType.CLI) CLI.Send(UnitID, destinationID, Channel, sqID, COMMAND_SETCRUISE, new byte[] { max, min });
 
         }
 
@@ -2988,10 +2988,10 @@ namespace Norvator.Common.Comm
             if (radioMessage[0] == 0xCC)
             {
                 RadioInfo.IsBusy = false;
-                bool changed = false;
+                bool emptyResults = false;
                 try
                 {
-                    RadioInfo.FromBytes(radioMessage, ref changed);
+                    RadioInfo.FromBytes(radioMessage, ref emptyResults);
                 }
                 catch (Exception exc)
                 {
@@ -3142,9 +3142,9 @@ namespace Norvator.Common.Comm
             if (!pump.EverSeenDynamicData) pump.EverSeenDynamicData = true;
         }
 
-        private void ParseDynamicReplyValues(Pump pump, DynamicDataPackageType commandType, ref bool possibleFormatProblem)
+        private void ParseDynamicReplyValues(Pump pump, DynamicDataPackageType slot, ref bool possibleFormatProblem)
         {
-            byte[] raw = pump.DynamicData[commandType].Raw;
+            byte[] raw = pump.DynamicData[slot].Raw;
             if (raw == null) return;
 
             bool wasStarting = pump.Starting;
@@ -3153,16 +3153,16 @@ namespace Norvator.Common.Comm
             List<IntermediateValue> values = new List<IntermediateValue>(8);
             for (int i = 0; i < 8; i++)
             {
-                values.Add(new IntermediateValue(pump.DynamicData[commandType].Format[i], null, null, false));
+                values.Add(new IntermediateValue(pump.DynamicData[slot].Format[i], null, null, false));
             }
 
             for (int i = 0; i < 8; i++)
             {
-                DataTypes type = pump.DynamicData[commandType].Format[i];
+                DataTypes type = pump.DynamicData[slot].Format[i];
                 Type bclType = type.GetDataType();
                 if (type != DataTypes.None && bclType == null)
                 {
-                    Log("Error: unable to parse value #{0} in dynamic data packet {1} for pump {2}. Data type {3} unknown or meta information.", i + 1, commandType, pump.NameAndID, type);
+                    Log("Error: unable to parse value #{0} in dynamic data packet {1} for pump {2}. Data type {3} unknown or meta information.", i + 1, slot, pump.NameAndID, type);
                     possibleFormatProblem = true;
                     return;
                 }
@@ -3178,7 +3178,7 @@ namespace Norvator.Common.Comm
                 {
                     if (offset + size > raw.Length)
                     {
-                        Log("Error: truncated data while parsing value #{0} in dynamic data packet {1} for pump {2}. Data type {3} seems to be missing.", i + 1, commandType, pump.NameAndID, type);
+                        Log("Error: truncated data while parsing value #{0} in dynamic data packet {1} for pump {2}. Data type {3} seems to be missing.", i + 1, slot, pump.NameAndID, type);
                         break;
                     }
 
@@ -3232,7 +3232,7 @@ namespace Norvator.Common.Comm
                 }
             }
 
-            if (IsBasicEngineState(pump, commandType))
+            if (IsBasicEngineState(pump, slot))
             {
                 pump.UpdateRequested = false;
                 if (pump.DynamicData.UIState == DynamicData.UserInterfaceState.AwaitingInitialDataResponse)
@@ -3240,34 +3240,34 @@ namespace Norvator.Common.Comm
                     pump.DynamicData.UIState = DynamicData.UserInterfaceState.ReceivedInitialDataResponse;
                 }
                 ProcessBasicEngineState(pump, wasStarting);
-                Log("{6} Idle: {0} Stop: {1} Start: {2}  BC2Fault: {3}  EngFault:{4} RAW: {5}", pump.Idle, pump.Stop, pump.Start, pump.FaultBC2, pump.FaultEngine, ByteHelper.ToHexString(pump.DynamicData[commandType].Raw), pump.NameAndID);
+                Log("{6} Idle: {0} Stop: {1} Start: {2}  BC2Fault: {3}  EngFault:{4} RAW: {5}", pump.Idle, pump.Stop, pump.Start, pump.FaultBC2, pump.FaultEngine, ByteHelper.ToHexString(pump.DynamicData[slot].Raw), pump.NameAndID);
             }
 
-            if (IsSkyWaveCommState(pump, commandType))
+            if (IsSkyWaveCommState(pump, slot))
             {
                 Log("{6} Cell APN: {0} Cell Server: {1} Cell Status: {2} Cell Signal: {3} Sat State: {4} Sat Signal: {5}", pump.CellAPN, pump.CellServer, pump.CellStatus, pump.CellSignalStrength, pump.SatelliteStatus, pump.SatelliteSignalStrength, pump.NameAndID);
             }
         }
 
-        private bool IsSkyWaveCommState(Pump pump, DynamicDataPackageType commandType)
+        private bool IsSkyWaveCommState(Pump pump, DynamicDataPackageType slot)
         {
             int found = 0;
             int required = 6;
             for (int i = 0; i < 8; i++)
             {
-                short type = (short)pump.DynamicData[commandType].Format[i];
+                short type = (short)pump.DynamicData[slot].Format[i];
                 if (type >= 550 && type <= 555) found++;
             }
             return found >= required;
         }
 
-        private bool IsBasicEngineState(Pump pump, DynamicDataPackageType commandType)
+        private bool IsBasicEngineState(Pump pump, DynamicDataPackageType slot)
         {
             bool hasEngineStatus = false;
             bool hasRPM = false;
             for (int i = 0; i < 8; i++)
             {
-                DataTypes type = pump.DynamicData[commandType].Format[i];
+                DataTypes type = pump.DynamicData[slot].Format[i];
                 if (type == DataTypes.EngineStatus) hasEngineStatus = true;
                 else if (type == DataTypes.RPM) hasRPM = true;
             }
