@@ -172,8 +172,8 @@ namespace Norvator.Common.Comm {
 					commPort.Dispose();
 				}
 			}
-			catch (System.IO.IOException ex2) {
-				OnCLIError(ex2);
+			catch (System.IO.IOException ex) {
+				OnCLIError(ex);
 			}
 			finally {
 				if (isOpen)
@@ -638,7 +638,7 @@ namespace Norvator.Common.Comm {
 				return null;
 			}
 			// The command code is little-endian. For example, bytes F6 FF give 0xFFF6.
-			int msb = bytesLine[2] << 8, lsb = (int)bytesLine[1];
+			int msb = bytesLine[2] << 8, lsb = bytesLine[1];
 			ushort complementCmd = (ushort)(msb + lsb);
 			bool resultExpected = true;
 			List<byte> parameters = new List<byte>();

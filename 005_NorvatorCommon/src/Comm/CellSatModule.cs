@@ -566,7 +566,7 @@ namespace Norvator.Common.Comm
             ReceptionFailureRate = raw[RECEPTION_FAIL_RATE];
             // The queue count is a single byte, so it is always in the range 0 to 255 even though
             // the property is an Int32.
-            MessageQueueCount = (Int32)raw[MESSAGE_QUEUE_COUNT];
+            MessageQueueCount = raw[MESSAGE_QUEUE_COUNT];
         }
 
         void ParsePower(byte[] raw)
@@ -664,19 +664,19 @@ namespace Norvator.Common.Comm
             }
         }
 
-        PhysicalConnectionQuality isBasicConnectionOK;
+        PhysicalConnectionQuality basicConnectionStatus;
         /// <summary>
         /// It comes down to whether or not the module is acknowledging regularly.
         /// </summary>
         [Category("Module"), Description("Indicates the basic, physical connection between this computer and the cell/sat module."), DisplayName("Basic Connection")]
         public PhysicalConnectionQuality BasicConnectionStatus
         {
-            get { return isBasicConnectionOK; }
+            get { return basicConnectionStatus; }
             private set
             {
-                if (isBasicConnectionOK != value)
+                if (basicConnectionStatus != value)
                 {
-                    isBasicConnectionOK = value;
+                    basicConnectionStatus = value;
                     OnBasicConnectedChanged(this, new BasicConnectionChangedEventArgs(BasicConnectionStatus));
                 }
             }

@@ -87,10 +87,10 @@ namespace Norvator.Common.Comm
 		[Category("Connection"), Description("The status of the wired connection to the radio.")]
 		public PhysicalConnectionQuality BasicConnectionStatus
 		{
-			get { return isBasicConnectionOK; }
+			get { return basicConnectionStatus; }
 			private set
 			{
-				if (SetField(ref isBasicConnectionOK, value))
+				if (SetField(ref basicConnectionStatus, value))
 				{
 					// Raised only when the quality actually changes, because SetField returns
 					// false for a repeated value.
@@ -102,7 +102,7 @@ namespace Norvator.Common.Comm
 		/// <summary>
 		/// Gets the quality of the connection used.
 		/// </summary>
-		private PhysicalConnectionQuality isBasicConnectionOK;
+		private PhysicalConnectionQuality basicConnectionStatus;
 
 		/// <summary>
 		/// Gets the last time the radio acked a connection status request.
@@ -578,7 +578,7 @@ namespace Norvator.Common.Comm
 			// lower the busy flag
 			this.IsBusy = false;
 
-			byte[] mac = new byte[3];
+			byte[] mac = new byte[MAC_LENGTH];
 			Buffer.BlockCopy(data, LOCALMAC_INDEX, mac, 0, MAC_LENGTH);
             this.LocalMACRaw = new MAC(mac);
 
