@@ -251,13 +251,13 @@ namespace Norvator.Common.Data {
         /// layouts at once add ten seconds per available record to both waits.
         /// </summary>
         internal bool RequestFormat() {
-            TimeSpan timeSinceLastRequestingFormat = DateTimeOffset.UtcNow - this.TimeLastRequestSent;
+            TimeSpan timeSinceLastRequestSent = DateTimeOffset.UtcNow - this.TimeLastRequestSent;
             TimeSpan timeSinceLastRequestedFormat = DateTimeOffset.UtcNow - this.TimeLastRequestedFormat;
             int multiFormatFactor = 0;
             if ((this.Pump != null) && this.Pump.Supports(Pump.Features.MultiFormatRequest)) {
                 multiFormatFactor = this.Pump.DynamicData.AvailableCount * 10;
             }
-            if (this.State == RequestState.AwaitingResponse && (timeSinceLastRequestingFormat.TotalSeconds) > this.Time_Between_Request_Sends + multiFormatFactor) {
+            if (this.State == RequestState.AwaitingResponse && (timeSinceLastRequestSent.TotalSeconds) > this.Time_Between_Request_Sends + multiFormatFactor) {
                 this.State = RequestState.Home;
             }
             if (this.State == RequestState.Home && timeSinceLastRequestedFormat.TotalSeconds > Time_Between_Format_Requests + multiFormatFactor) {

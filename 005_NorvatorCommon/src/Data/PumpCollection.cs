@@ -497,16 +497,16 @@ namespace Norvator.Common.Data
     /// </summary>
     public Pump GetPumpByID( byte ID )
     {
-      Pump buffering = null;
+      Pump found = null;
       for( int idx = 0; idx < this.NumberOfPumps; ++idx )
       {
         if( ID == this.pumps[idx].ID && this.pumps[idx].Enabled )
         {
-          buffering = this.pumps[idx];
+          found = this.pumps[idx];
           break;
         }
       }
-      return buffering;
+      return found;
     }
     public void Add( Pump pump )
     {
@@ -536,13 +536,13 @@ namespace Norvator.Common.Data
     /// </summary>
     public Pump CreateNew()
     {
-      Pump object_instance = new Pump();
+      Pump pump = new Pump();
       if( NumberOfPumps == 0 )
-        object_instance.Name = "LEAD";
+        pump.Name = "LEAD";
       else
-        object_instance.Name = "BOOST " + this.UnusedIndex().ToString();
-      object_instance.ID = this.UnusedEngineID();
-      return object_instance;
+        pump.Name = "BOOST " + this.UnusedIndex().ToString();
+      pump.ID = this.UnusedEngineID();
+      return pump;
     }
 
     /// <summary>
