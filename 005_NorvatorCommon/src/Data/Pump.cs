@@ -683,7 +683,7 @@ namespace Norvator.Common.Data
             rpm = 0;
             DataPoint dp = this[DataTypes.RPM];
             if (!dp.ValueIsMeaningful || !dp.ValueWithoutUnits.HasValue) return false;
-            rpm = (double)dp.ValueWithoutUnits.Value;
+            rpm = dp.ValueWithoutUnits.Value;
             return true;
         }
 

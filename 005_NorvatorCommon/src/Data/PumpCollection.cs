@@ -521,7 +521,7 @@ namespace Norvator.Common.Data
       int index = -1;
       for( int idx = 0; idx < this.pumps.Count; ++idx )
       {
-        if( (object) pump == (object) this.pumps[idx] )
+        if( pump == this.pumps[idx] )
         {
           index = idx;
           break;

@@ -310,9 +310,9 @@ namespace Norvator.Common.Data
                 state = CurrentState;
 
             if (state == ValveState.Open && ReportedSpeedA != null)
-                speed = (byte)Math.Round((double)ReportedSpeedA.Value * 100.0 / 255.0);
+                speed = (byte)Math.Round(ReportedSpeedA.Value * 100.0 / 255.0);
             else if (state == ValveState.Closed && ReportedSpeedB != null)
-                speed = (byte)Math.Round((double)ReportedSpeedB.Value * 100.0 / 255.0);
+                speed = (byte)Math.Round(ReportedSpeedB.Value * 100.0 / 255.0);
         }
         /// <summary>
         /// True only when the output is known to be running the opposite way at a speed above zero.
