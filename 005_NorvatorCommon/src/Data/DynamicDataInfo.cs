@@ -45,7 +45,7 @@ namespace Norvator.Common.Data {
 
         public DynamicDataInfo() {
             // Every slot starts as None, so a new layout has no value and HasFormat is false.
-            this.format = new DataTypes[8]; 
+            this.format = new DataTypes[DynamicData.MAX_DYNAMIC_DATA_PER_PACKET]; 
             for (int i = 0; i < this.format.Length; i++) {
                 this.format[i] = DataTypes.None;
             }
@@ -61,7 +61,7 @@ namespace Norvator.Common.Data {
         public DynamicDataInfo(DynamicDataInfo ddi) {
             this.ID = ddi.ID;
 
-            this.format = new DataTypes[8];
+            this.format = new DataTypes[DynamicData.MAX_DYNAMIC_DATA_PER_PACKET];
             for (int i = 0; i < this.format.Length; i++) {
                 this.format[i] = ddi.Format[i];
             }
@@ -112,7 +112,7 @@ namespace Norvator.Common.Data {
                 // A null layout becomes eight default slots, which counts as an unconfigured
                 // layout.
                 if (null == value) {
-                    value = new DataTypes[8];
+                    value = new DataTypes[DynamicData.MAX_DYNAMIC_DATA_PER_PACKET];
                 }
                 // An unchanged layout is ignored unless ForceSave is set, so no state reset and no
                 // event follow a repeated answer. IsDifferentFormat reads index 0 to 7 and throws
@@ -139,7 +139,7 @@ namespace Norvator.Common.Data {
                 return this.Format.Cast<short>().ToArray();
             }
             set {
-                this.format=new DataTypes[8];
+                this.format=new DataTypes[DynamicData.MAX_DYNAMIC_DATA_PER_PACKET];
                 for (int i = 0; i < this.format.Length; i++) {
                     this.format[i] = (DataTypes)value[i];
                 }
@@ -155,7 +155,7 @@ namespace Norvator.Common.Data {
         }
 
         public bool IsDifferentFormat(DataTypes[] format) {
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++) {
                 if (this.Format[i] != format[i]) {
                     return true;
                 }
@@ -290,7 +290,7 @@ namespace Norvator.Common.Data {
 
         internal byte[] ComputeRaw() {
             byte[] raw = new byte[16];
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++) {
                 // Each slot is two bytes in BitConverter's byte order, which is little-endian on
                 // usual hardware; the checksum depends on this layout.
                 byte[] current = BitConverter.GetBytes((short)this.format[i]);
