@@ -190,12 +190,12 @@ namespace Norvator.Common.UI.Controls {
                 // non-null at assignment.
                 if (data != value) {
                     if (data != null && data.CellSatInfo != null) {
-                        data.CellSatInfo.OnCellChanged -= CellSatInfo_OnSatChanged;
+                        data.CellSatInfo.OnCellChanged -= CellSatInfo_OnCellChanged;
                         data.CellSatInfo.OnBasicConnectedChanged -= CellSatInfo_OnBasicConnectedChanged;
                     }
                     data = value;
                     if (Data != null && Data.CellSatInfo != null) {
-                        Data.CellSatInfo.OnCellChanged += CellSatInfo_OnSatChanged;
+                        Data.CellSatInfo.OnCellChanged += CellSatInfo_OnCellChanged;
                         Data.CellSatInfo.OnBasicConnectedChanged += CellSatInfo_OnBasicConnectedChanged;
                     }
                 }
@@ -217,7 +217,7 @@ namespace Norvator.Common.UI.Controls {
             ComputeMode(Data.CellSatInfo);
         }
 
-        private void CellSatInfo_OnSatChanged(object sender, CellChangedEventArgs e) {
+        private void CellSatInfo_OnCellChanged(object sender, CellChangedEventArgs e) {
             ComputeMode(Data.CellSatInfo);
         }
         /// <summary>
