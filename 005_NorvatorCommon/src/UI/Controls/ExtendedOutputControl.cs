@@ -128,9 +128,9 @@ namespace Norvator.Common.UI.Controls {
 		private void SetupButton(Button btn, OutputPreset preset) {
 			string presetText = "";
 			// A preset gets the ● marker only when the current and reported states agree, the
-			// preset is in that state, and CurrentState is not 0. For Open and Closed, the
+			// preset is in that state, and CurrentState is not Unknown. For Open and Closed, the
 			// reported speed, mapped to user units and cast to byte, must also equal preset.Speed.
-			if (valve.CurrentState != 0 && valve.ReportedState == valve.CurrentState && preset.State == valve.ReportedState) {
+			if (valve.CurrentState != ValveState.Unknown && valve.ReportedState == valve.CurrentState && preset.State == valve.ReportedState) {
 				// if current state and reported state are the same and the preset is the reported state as well
 				// for stopped state
 				if (preset.State == ValveState.Stop) {
