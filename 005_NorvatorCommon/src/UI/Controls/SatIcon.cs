@@ -354,12 +354,8 @@ namespace Norvator.Common.UI.Controls
             else if (module.BasicConnectionStatus == PhysicalConnectionQuality.OK)
             {
                 // Any other BasicConnectionStatus leaves the current mode unchanged.
-                var satelliteStatus = module.SatelliteStatus;
-
-
-
                 // Satellite states not listed here also leave the mode as it was.
-                switch (satelliteStatus)
+                switch (module.SatelliteStatus)
                 {
                     case Satellite_State.Unavailable:
                     case Satellite_State.Blocked:

@@ -124,7 +124,7 @@ namespace Norvator.Common.UI.Controls.Meter
             // Fraction of the inner width the value covers, e.g. min 0, max 100, value 25 on 104
             // px with border 2 gives 100 * 25 / 100 = 25 px; equal minimum and maximum divide by
             // zero.
-            var valueW = clientW * (value - minimum) / ((double)maximum - minimum);
+            var valueW = clientW * (value - minimum) / (maximum - minimum);
             // The unfilled remainder is painted only while value is below maximum, starting at the
             // floored fill edge so no gap shows between the two parts.
             if (value < maximum)
