@@ -12,12 +12,11 @@ namespace Norvator.Common.Utils
         /// </summary>
         public static IEnumerable<string> SplitAndKeep(this string s, string seperator)
         {
-            string[] obj = s.Split(new string[] { seperator }, StringSplitOptions.None);
+            string[] parts = s.Split(new string[] { seperator }, StringSplitOptions.None);
 
-            for (int i = 0; i < obj.Length; i++)
+            for (int i = 0; i < parts.Length; i++)
             {
-                string result = (i == obj.Length - 1) ? obj[i] : obj[i] + seperator;
-                yield return result;
+                yield return (i == parts.Length - 1) ? parts[i] : parts[i] + seperator;
             }
         }
 

@@ -28,8 +28,7 @@ namespace Norvator.Common.Utils
 
                 var body = await response.Content.ReadAsStringAsync();
 
-                var result = new TextResult(body);
-                return result;
+                return new TextResult(body);
             }
             catch(TextException te)
             {

@@ -81,7 +81,7 @@ namespace Norvator.Common.Utils
             // Converts the interval total to bytes per second. With INTERVAL at 1000 ms the count
             // is unchanged.
             // Read and reset in one step, so bytes recorded meanwhile are not lost.
-            lastSpeed = ((float)System.Threading.Interlocked.Exchange(ref counted, 0)) * 1000f / INTERVAL;
+            lastSpeed = System.Threading.Interlocked.Exchange(ref counted, 0) * 1000f / INTERVAL;
         }
 
         void ComputeAverageSpeed()

@@ -26,8 +26,7 @@ namespace Norvator.Common.Utils
 
                 var body = await response.Content.ReadAsStringAsync();
 
-                var result = VersionRetriever.Parse(body);
-                return result;
+                return VersionRetriever.Parse(body);
             }
             catch(VersionException ve)
             {
