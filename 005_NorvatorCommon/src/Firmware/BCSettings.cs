@@ -255,7 +255,7 @@ namespace Norvator.Common.Firmware {
             }
             // This relies on the enum order None = 0, MildlyBrief = 1, SuperBrief = 2. Only
             // SuperBrief hides values whose IsEmpty is true.
-            if (((int)brevity < 2) || !kv.Value.IsEmpty()) {
+            if ((brevity < SummaryBrevity.SuperBrief) || !kv.Value.IsEmpty()) {
               if (kv.Value.TypeInfo.Count == 1) {
                 string value = SummarizeValue(kv.Value, 0, settingArch, brevity, commandBase, longestNameLength);
                 sb.AppendLine($"{name} ({commandNumberDec}){typeName}: {value}");
@@ -269,7 +269,7 @@ namespace Norvator.Common.Firmware {
                 // MildlyBrief and SuperBrief fold neighbouring equal values into one range. u is
                 // not advanced after a merge, so a run of any length collapses. For example,
                 // values 5,5,5,7 become "1-3: 5" and "4: 7".
-                if ((int)brevity >= 1) {
+                if (brevity >= SummaryBrevity.MildlyBrief) {
                   for (int u = 0; u < valueRanges.Count - 1;) {
                     SummaryItem r = valueRanges[u];
                     SummaryItem rNext = valueRanges[u + 1];

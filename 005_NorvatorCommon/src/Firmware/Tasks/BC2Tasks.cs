@@ -80,7 +80,7 @@ namespace Norvator.Common.Firmware.Tasks
             manager.CLI.OnError += CLI_OnError;
 
             // Send Clear command
-            manager.CLI.Send(string.Format("{0} {1}", 3, 1));
+            manager.CLI.Send(string.Format("{0} {1}", (int)bc2_cmd_type.bc2set_unit_settings_clear, 1));
             ReportIndeterminate();
         }
 
@@ -129,7 +129,7 @@ namespace Norvator.Common.Firmware.Tasks
             // Send Get Settings Command
             // Since we're expecting a response with data back
             // hook that event to process it.
-            manager.CLI.Send(string.Format("{0} {1}", 7, 1));
+            manager.CLI.Send(string.Format("{0} {1}", (int)bc2_cmd_type.bc2cmd_setting_list, 1));
             ReportIndeterminate();
         }
 
@@ -262,7 +262,7 @@ namespace Norvator.Common.Firmware.Tasks
             manager.CLI.OnCommandAccepted += CLI_OnCommandResponse;
             manager.CLI.OnError += CLI_OnError;
 
-            manager.CLI.Send(string.Format("{0}", 2736));
+            manager.CLI.Send(string.Format("{0}", (int)bc2_cmd_type.bc2cmd_setting_string_clear));
             ReportIndeterminate();
         }
 
@@ -503,7 +503,7 @@ namespace Norvator.Common.Firmware.Tasks
                 string serial = e.Name.Substring( 7 );
                 // With Number 26 this gives 0x0ABC 0x001a followed by the quoted string. The first
                 // field is upper-case hex and the second lower-case.
-                string adddata = $"0x{2748:X4} 0x{e.Number:x4} \"{serial}\"";
+                string adddata = $"0x{(int)bc2_cmd_type.bc2cmd_setting_string_add:X4} 0x{e.Number:x4} \"{serial}\"";
                 manager.CLI.SendDelay( adddata, 100);
                 // Add throws on a repeated Number after that string has already been sent, so
                 // numbers must be unique within CommandStrings().
@@ -511,7 +511,7 @@ namespace Norvator.Common.Firmware.Tasks
             }
             // Sent after every add. The tally runs when the bc2cmd_setting_index reply arrives, so
             // any add confirmed after that reply is logged as unconfirmed.
-            manager.CLI.Send(string.Format("{0}", 291));
+            manager.CLI.Send(string.Format("{0}", (int)bc2_cmd_type.bc2cmd_setting_index));
         }
 
         private void CLI_OnError(object sender, Comm.EventArgs.CLIErrorEventArgs e)
@@ -592,7 +592,7 @@ namespace Norvator.Common.Firmware.Tasks
             manager.CLI.OnReset += CLI_OnReset;
             manager.CLI.OnError += CLI_OnError;
 
-            manager.CLI.Send( string.Format( "{0}", 7968 ));
+            manager.CLI.Send( string.Format( "{0}", (int)bc2_cmd_type.bc2cmd_reset ));
             ReportIndeterminate();
         }
 
@@ -639,7 +639,7 @@ namespace Norvator.Common.Firmware.Tasks
             // Two commands go out, but only the bc2cmd_setting_list data ends the task, and its
             // raw text becomes Result.
             manager.CLI.Send(string.Format("{0}", 0));
-            manager.CLI.Send(string.Format("{0} {1}", 7, 1));
+            manager.CLI.Send(string.Format("{0} {1}", (int)bc2_cmd_type.bc2cmd_setting_list, 1));
             ReportIndeterminate();
         }
 

@@ -237,7 +237,7 @@ namespace Norvator.Common.Firmware.Tasks {
 			manager.CLI.OnCommandAccepted += CLI_OnCommandResponse;
 			manager.CLI.OnError += CLI_OnError;
 			// The command number is sent as decimal text.
-			manager.CLI.Send($"{8191}");
+			manager.CLI.Send($"{(int)Extended.bc2_cmd_type.bc2cmd_bootloader}");
 			ReportIndeterminate();
 		}
 	}
@@ -268,7 +268,7 @@ namespace Norvator.Common.Firmware.Tasks {
 			if (State != FirmwareTaskState.Running) return;
 			manager.CLI.OnCommandAccepted += CLI_OnCommandResponse;
 			manager.CLI.OnError += CLI_OnError;
-			manager.CLI.Send($"{6}");
+			manager.CLI.Send($"{(int)Extended.bc2_cmd_type.bc2cmd_setting_save}");
 			ReportIndeterminate();
 		}
 
