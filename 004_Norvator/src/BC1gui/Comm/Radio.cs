@@ -280,8 +280,8 @@ namespace Norvator.BC1gui.Comm
                     RadioInfo.FromBytes(radioMessage, ref isRequestingAddresses);
                     if (isRequestingAddresses)
                         Program.Log("Uh oh: radio asked us for our list of addresses. This is unexpected.");
-                } catch (Exception uhoh) {
-                    Program.Log("Error parsing radio 0xCC packet: {0}", uhoh.ToString());
+                } catch (Exception ex) {
+                    Program.Log("Error parsing radio 0xCC packet: {0}", ex.ToString());
                     Program.Log("RAW: {0}", ByteHelper.ToHexString(radioMessage));
                 }
 			} else if (firstByte == RADIO_RESPONSE) { // Ping response
@@ -301,18 +301,18 @@ namespace Norvator.BC1gui.Comm
 			// Uses the ping command as the packet type. The radio's 0x63 reply is handled as a
 			// pong.
 			int l = 10;
-			byte[] blah = new byte[l];
-			blah[0] = RADIO_COMMAND_PING;
-			blah[1] = (byte) l;
-			blah[2] = 0x08;
-			blah[3] = 0x08;
-			blah[4] = MAC[0];
-			blah[5] = MAC[1];
-			blah[6] = MAC[2];
-			blah[7] = DATAPACKET_KEEPALIVE;
-			blah[8] = 0xFF;
-			blah[9] = 0xFF;
-			SafeWrite(blah, l, true);
+			byte[] packet = new byte[l];
+			packet[0] = RADIO_COMMAND_PING;
+			packet[1] = (byte) l;
+			packet[2] = 0x08;
+			packet[3] = 0x08;
+			packet[4] = MAC[0];
+			packet[5] = MAC[1];
+			packet[6] = MAC[2];
+			packet[7] = DATAPACKET_KEEPALIVE;
+			packet[8] = 0xFF;
+			packet[9] = 0xFF;
+			SafeWrite(packet, l, true);
 		}
 
 		private void NotifySent()
@@ -323,13 +323,13 @@ namespace Norvator.BC1gui.Comm
 		private void MessageSearchRadios()
 		{
 			int l = 5;
-			byte[] blah = new byte[l];
-			blah[0] = DATAPACKET_DISCONNECT;
-			blah[1] = (byte) l;
-			blah[2] = RADIO_COMMAND_SEARCH;
-			blah[3] = 0xFF;
-			blah[4] = 0xFF;
-			SafeWrite(blah, l, true);
+			byte[] packet = new byte[l];
+			packet[0] = DATAPACKET_DISCONNECT;
+			packet[1] = (byte) l;
+			packet[2] = RADIO_COMMAND_SEARCH;
+			packet[3] = 0xFF;
+			packet[4] = 0xFF;
+			SafeWrite(packet, l, true);
 		}
 
 		private void MessageSetupRadio()
@@ -354,15 +354,15 @@ namespace Norvator.BC1gui.Comm
 			// 19. For example, system ID 0x12 gives 0xED.
 			buffer[21] = Program.PumpCollection.BC1Timeout; // Connection Timeout: second tick on radio power (1 = 1 second)
 			buffer[25] = (byte) (Program.PumpCollection.BC1HighPower ? 1 : 0);
-			byte[] du = FormatDESKeyForRadioSettings();
+			byte[] deskey = FormatDESKeyForRadioSettings();
 			// Copies DESKEY_DEFAULT.Length bytes starting at index 11.
-			Array.Copy(du, 0, buffer, 11, BC_Interop.DESKEY_DEFAULT.Length); // Radio DES key
+			Array.Copy(deskey, 0, buffer, 11, BC_Interop.DESKEY_DEFAULT.Length); // Radio DES key
 
 			// Radio key
 			buffer[18] = 0x01;
 
-			byte[] nu = BC_Interop.FormatRadioNameForRadioSettings(Program.PumpCollection.BC1Name, Program.PumpCollection.UnitID);
-			Array.Copy(nu, 0, buffer, 3, 8);
+			byte[] unitName = BC_Interop.FormatRadioNameForRadioSettings(Program.PumpCollection.BC1Name, Program.PumpCollection.UnitID);
+			Array.Copy(unitName, 0, buffer, 3, 8);
 			buffer[67] = 0xFF;
 			buffer[68] = 0xFF;
 
@@ -371,7 +371,7 @@ namespace Norvator.BC1gui.Comm
             RadioInfo.IsRadioResponsive = false;
 			Program.Log("Attempting to configure radio...");
 
-            Program.Log("Setting radio name: 0x{0}", ByteHelper.ToHexString(nu));
+            Program.Log("Setting radio name: 0x{0}", ByteHelper.ToHexString(unitName));
 			Program.Log("Setting radio DES key.");
 
 			SafeWrite(buffer, l, true);
@@ -407,16 +407,16 @@ namespace Norvator.BC1gui.Comm
 		{
 			// Takes the first 4 bytes from the default key and the next 3 from the configured key.
 			// Any bytes beyond those stay zero before inversion.
-			byte[] dukey = new byte[BC_Interop.DESKEY_DEFAULT.Length];
-			Array.Copy(BC_Interop.DESKEY_DEFAULT, 0, dukey, 0, 4);
-			Array.Copy((byte[]) Program.PumpCollection.BC1DESKey, 0, dukey, 4, 3);
+			byte[] key = new byte[BC_Interop.DESKEY_DEFAULT.Length];
+			Array.Copy(BC_Interop.DESKEY_DEFAULT, 0, key, 0, 4);
+			Array.Copy((byte[]) Program.PumpCollection.BC1DESKey, 0, key, 4, 3);
 
 			// The radio receives every key byte inverted; for example, 0x3C becomes 0xC3.
 			for (int i=0; i<BC_Interop.DESKEY_DEFAULT.Length; i++) {
-				dukey[i] = (byte) ~dukey[i];
+				key[i] = (byte) ~key[i];
 			}
 
-			return dukey;
+			return key;
 		}
 
 		private void RequestBasicRadioProperties()
@@ -459,11 +459,11 @@ namespace Norvator.BC1gui.Comm
 		{
 			Queue<byte[]> messages = new Queue<byte[]>();
 			lock (radioIncoming) {
-				int blah = 0;
+				int packet = 0;
 				while (true) {
-					blah++;
+					packet++;
 					// Guards the reassembly loop. After 1000 passes the whole buffer is discarded.
-					if (blah > 1000) {
+					if (packet > 1000) {
 						Program.Log("Warning: infinite loop detected while reassembling radio data.");
 						radioIncoming.Clear();
 						break;
@@ -570,96 +570,96 @@ namespace Norvator.BC1gui.Comm
 		internal void Connect(byte[] address)
 		{
 			byte l = 10;
-			byte[] blah = new byte[l];
+			byte[] packet = new byte[l];
 
-			blah[0] = GetDataPacketType();
-			blah[1] = l;
-			blah[2] = DEFAULT_TRIES;
-			blah[3] = DEFAULT_SESSION_COUNT_REFRESH;
+			packet[0] = GetDataPacketType();
+			packet[1] = l;
+			packet[2] = DEFAULT_TRIES;
+			packet[3] = DEFAULT_SESSION_COUNT_REFRESH;
 
-			blah[4] = address[0];
-			blah[5] = address[1];
-			blah[6] = address[2];
+			packet[4] = address[0];
+			packet[5] = address[1];
+			packet[6] = address[2];
 
-			blah[7] = DATAPACKET_CONNECT;
-			blah[8] = DATAPACKET_KEEPALIVE;
-			blah[9] = DATAPACKET_KEEPALIVE;
+			packet[7] = DATAPACKET_CONNECT;
+			packet[8] = DATAPACKET_KEEPALIVE;
+			packet[9] = DATAPACKET_KEEPALIVE;
 
-			SafeWrite(blah, l, true);
+			SafeWrite(packet, l, true);
 		}
 
 		internal void Disconnect(MAC address)
 		{
 			byte l = 10;
-			byte[] blah = new byte[l];
+			byte[] packet = new byte[l];
 
-			blah[0] = GetDataPacketType();
-			blah[1] = l;
-			blah[2] = 0x10;
-			blah[3] = 0x10;
+			packet[0] = GetDataPacketType();
+			packet[1] = l;
+			packet[2] = 0x10;
+			packet[3] = 0x10;
 
-			blah[4] = address[0];
-			blah[5] = address[1];
-			blah[6] = address[2];
+			packet[4] = address[0];
+			packet[5] = address[1];
+			packet[6] = address[2];
 
-			blah[7] = DATAPACKET_DISCONNECT;
-			blah[8] = DATAPACKET_KEEPALIVE;
-			blah[9] = DATAPACKET_KEEPALIVE;
+			packet[7] = DATAPACKET_DISCONNECT;
+			packet[8] = DATAPACKET_KEEPALIVE;
+			packet[9] = DATAPACKET_KEEPALIVE;
 
-			SafeWrite(blah, l, true);
+			SafeWrite(packet, l, true);
 		}
 
 		internal void Refuse(byte connectionType, byte tries, byte[] MAC)
 		{
 			byte l = 50;
-			byte[] blah = new byte[l];
+			byte[] packet = new byte[l];
 
 			// The caller supplies the type byte, so the power setting from GetDataPacketType is
 			// not applied here.
-			blah[0] = connectionType;
-			blah[1] = l;
-			blah[2] = tries;
-			blah[3] = tries;
+			packet[0] = connectionType;
+			packet[1] = l;
+			packet[2] = tries;
+			packet[3] = tries;
 
-			blah[4] = MAC[0];
-			blah[5] = MAC[1];
-			blah[6] = MAC[2];
+			packet[4] = MAC[0];
+			packet[5] = MAC[1];
+			packet[6] = MAC[2];
 
-			blah[7] = DATAPACKET_CONNECTIONREFUSED;
+			packet[7] = DATAPACKET_CONNECTIONREFUSED;
 
             // Each line must stay exactly 20 characters. The first fills 8–27 and the second
             // 28–47, leaving 48–49 for the FF FF trailer.
             string line1 = "Cannot connect to   ";
             string line2 = "a tablet unit.      ";
 
-            Array.Copy(Encoding.ASCII.GetBytes(line1), 0, blah, 8, line1.Length);
-            Array.Copy(Encoding.ASCII.GetBytes(line2), 0, blah, 28, line2.Length);
+            Array.Copy(Encoding.ASCII.GetBytes(line1), 0, packet, 8, line1.Length);
+            Array.Copy(Encoding.ASCII.GetBytes(line2), 0, packet, 28, line2.Length);
 
-			blah[l - 2] = DATAPACKET_KEEPALIVE;
-			blah[l - 1] = DATAPACKET_KEEPALIVE;
+			packet[l - 2] = DATAPACKET_KEEPALIVE;
+			packet[l - 1] = DATAPACKET_KEEPALIVE;
 
-			SafeWrite(blah, l, true);
+			SafeWrite(packet, l, true);
 		}
 
 		internal void KeepAlive(byte[] address)
 		{
 			byte l = 10;
-			byte[] blah = new byte[l];
+			byte[] packet = new byte[l];
 
-			blah[0] = GetDataPacketType();
-			blah[1] = l;
-			blah[2] = DEFAULT_TRIES;
-			blah[3] = DEFAULT_SESSION_COUNT_REFRESH;
+			packet[0] = GetDataPacketType();
+			packet[1] = l;
+			packet[2] = DEFAULT_TRIES;
+			packet[3] = DEFAULT_SESSION_COUNT_REFRESH;
 
-			blah[4] = address[0];
-			blah[5] = address[1];
-			blah[6] = address[2];
+			packet[4] = address[0];
+			packet[5] = address[1];
+			packet[6] = address[2];
 
-			blah[7] = DATAPACKET_KEEPALIVE;
-			blah[8] = DATAPACKET_KEEPALIVE;
-			blah[9] = DATAPACKET_KEEPALIVE;
+			packet[7] = DATAPACKET_KEEPALIVE;
+			packet[8] = DATAPACKET_KEEPALIVE;
+			packet[9] = DATAPACKET_KEEPALIVE;
 
-			SafeWrite(blah, l, true);
+			SafeWrite(packet, l, true);
 		}
 
         internal void BroadcastEngineStop()
