@@ -1084,13 +1084,13 @@ namespace Norvator.BC2gui.UI
         private bool CheckSerialConnections()
         {
             bool status = false; // Not done
-            string cellsatPort = "";
-            string radioPort = "";
-            string cliPort = "";
+            string cellSatMessage = "";
+            string radioMessage = "";
+            string cliMessage = "";
 
-            var radioOpenStatus = !Program.Pumps.RadioEnabled || Program.Data.TryOpenRadio(ref radioPort);
-            var cellSatOpenStatus = !Program.Pumps.CellSatEnabled || Program.Data.TryOpenCellSat(ref cellsatPort);
-            var cliOpenStatus = !Program.Pumps.SerialEnabled || Program.Data.TryOpenCLI(ref cliPort);
+            var radioOpenStatus = !Program.Pumps.RadioEnabled || Program.Data.TryOpenRadio(ref radioMessage);
+            var cellSatOpenStatus = !Program.Pumps.CellSatEnabled || Program.Data.TryOpenCellSat(ref cellSatMessage);
+            var cliOpenStatus = !Program.Pumps.SerialEnabled || Program.Data.TryOpenCLI(ref cliMessage);
             if (!radioOpenStatus || !cellSatOpenStatus || !cliOpenStatus)
             {
                 if (!radioOpenStatus)
