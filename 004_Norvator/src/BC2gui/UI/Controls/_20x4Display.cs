@@ -204,7 +204,7 @@ namespace Norvator.BC2gui.UI.Controls
                 throw new NotImplementedException("HorizontalAlignment.Center is not implemented.");
             }
 
-            if (line < 0 || line > 3)
+            if (line < 0 || line > NUM_ROWS - 1)
             {
                 throw new ArgumentException(
                     String.Format(
