@@ -2185,7 +2185,7 @@ namespace Norvator.Common.Comm
 
                 bool multiFormat = pump.Supports(Pump.Features.MultiFormatRequest);
                 requestFlags = 0;
-                for (int slotIndex = 0; slotIndex < 16; slotIndex++)
+                for (int slotIndex = 0; slotIndex < DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES; slotIndex++)
                 {
                     DynamicDataPackageType slot = (DynamicDataPackageType)slotIndex;
                     DynamicDataInfo info = pump.DynamicData[slot];
@@ -2229,7 +2229,7 @@ namespace Norvator.Common.Comm
                 {
                     RequestMultiFormatCommand(pump.ID, requestFlags, () =>
                     {
-                        for (int s = 0; s < 16; s++)
+                        for (int s = 0; s < DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES; s++)
                         {
                             if ((requestFlags & (1 << s)) != 0)
                             {
@@ -2466,13 +2466,13 @@ namespace Norvator.Common.Comm
             ComputeTransportReadiness(out radioCableOK, out radioReady, out cellSatReady, out tcpReady, out cliReady);
             if (!radioReady && !cellSatReady && !tcpReady && !cliReady) return;
 
-            for (int slotIndex = 0; slotIndex < 16; slotIndex++)
+            for (int slotIndex = 0; slotIndex < DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES; slotIndex++)
             {
                 DynamicDataPackageType slot = (DynamicDataPackageType)slotIndex;
                 DynamicDataInfo info = pumpCollection.ClientData[slot];
                 if (!info.AnyValue) continue;
 
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++)
                 {
                     DataTypes type = info.Format[i];
                     if (type != DataTypes.None && ClientData.IsDirty(type))
@@ -3150,13 +3150,13 @@ namespace Norvator.Common.Comm
             bool wasStarting = pump.Starting;
             int offset = 0;
 
-            List<IntermediateValue> values = new List<IntermediateValue>(8);
-            for (int i = 0; i < 8; i++)
+            List<IntermediateValue> values = new List<IntermediateValue>(DynamicData.MAX_DYNAMIC_DATA_PER_PACKET);
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++)
             {
                 values.Add(new IntermediateValue(pump.DynamicData[slot].Format[i], null, null, false));
             }
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++)
             {
                 DataTypes type = pump.DynamicData[slot].Format[i];
                 Type bclType = type.GetDataType();
@@ -3253,10 +3253,10 @@ namespace Norvator.Common.Comm
         {
             int found = 0;
             int required = 6;
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++)
             {
-                short type = (short)pump.DynamicData[slot].Format[i];
-                if (type >= 550 && type <= 555) found++;
+                DataTypes type = pump.DynamicData[slot].Format[i];
+                if (type >= DataTypes.CellAPNConnected && type <= DataTypes.SatelliteSignal) found++;
             }
             return found >= required;
         }
@@ -3265,7 +3265,7 @@ namespace Norvator.Common.Comm
         {
             bool hasEngineStatus = false;
             bool hasRPM = false;
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET; i++)
             {
                 DataTypes type = pump.DynamicData[slot].Format[i];
                 if (type == DataTypes.EngineStatus) hasEngineStatus = true;
@@ -3310,7 +3310,7 @@ namespace Norvator.Common.Comm
             }
 
             ushort supportFlags = BitConverter.ToUInt16(message, 9);
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES; i++)
             {
                 int mask = 1 << i;
                 pump.DynamicData[(DynamicDataPackageType)i].SupportLevel = (supportFlags & mask) == mask ? DynamicDataInfo.Support.Configured : DynamicDataInfo.Support.NotConfigured;
@@ -3322,7 +3322,7 @@ namespace Norvator.Common.Comm
                 return;
             }
 
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES; i++)
             {
                 byte crc = message[FORMAT_SUPPORT_PACKET_LENGTH + i];
                 pump.DynamicData[(DynamicDataPackageType)i].ReportedCRC = crc;
@@ -3847,7 +3847,7 @@ namespace Norvator.Common.Comm
 
         private bool IsDynamicDataCommand(DynamicDataCommandType type, byte command)
         {
-            return command >= (byte)type && command < (byte)((byte)type + 16);
+            return command >= (byte)type && command < (byte)((byte)type + DynamicData.NUM_DYNAMIC_DATA_PACKET_TYPES);
         }
 
         #endregion

@@ -179,12 +179,12 @@ namespace Norvator.Common.Comm.Extended
         {
             // Always eight entries. Any slot the payload does not fill stays at the default
             // command.
-            Format = new bc2_cmd_type[8];
+            Format = new bc2_cmd_type[DynamicData.MAX_DYNAMIC_DATA_PER_PACKET];
             // The first byte is the package number. An empty or null payload gives the default.
             Number = (payload != null && payload.Length > 0) ? (DynamicDataPackageType)payload[0] : default(DynamicDataPackageType);
             // Entries are 16-bit codes starting at offset 1. A 17-byte payload fills all eight:
             // offsets 1, 3, ..., 15.
-            for (int i = 0; payload != null && i < 8 * 2 && i + 2 < payload.Length; i += 2)
+            for (int i = 0; payload != null && i < DynamicData.MAX_DYNAMIC_DATA_PER_PACKET * 2 && i + 2 < payload.Length; i += 2)
             {
                 Format[i / 2] = (bc2_cmd_type)BitConverter.ToUInt16(payload, i + 1);
             }
