@@ -174,20 +174,20 @@ namespace Norvator.Common.Comm
 
 
         /// <summary>
-        /// Sends one inner frame. state names the packet if the gateway rejects it. Dropped with a
+        /// Sends one inner frame. packet is named in the log if the gateway rejects it. Dropped with a
         /// log line unless Connected; a write error closes the link, which then reconnects.
         /// </summary>
-        public void Send(byte[] buffer, int length, BaseOutgoingPacket state)
+        public void Send(byte[] buffer, int length, BaseOutgoingPacket packet)
         {
             if (State != TCPConnectionState.Connected)
             {
-                Log("Not connected; dropped {0}.", (object)state ?? "data");
+                Log("Not connected; dropped {0}.", (object)packet ?? "data");
                 return;
             }
 
             try
             {
-                WriteFrame(NetCommandType.Data, buffer, length, state);
+                WriteFrame(NetCommandType.Data, buffer, length, packet);
             }
             catch (Exception exception)
             {
