@@ -640,13 +640,13 @@ namespace Norvator.Common.Comm {
 			// The command code is little-endian. For example, bytes F6 FF give 0xFFF6.
 			int msb = bytesLine[2] << 8, lsb = bytesLine[1];
 			ushort complementCmd = (ushort)(msb + lsb);
-			bool resultExpected = true;
+			bool isResponse = true;
 			List<byte> parameters = new List<byte>();
 			List<byte> results = new List<byte>();
 			// Codes above 32767 hold a negated command and mark a reply. For example, 0xFFF6
 			// (65526) negated as ushort gives 10.
 			if (complementCmd <= ushort.MaxValue / 2) {
-				resultExpected = false;
+				isResponse = false;
 				parameters.AddRange(bytesLine.Slice( 3, bytesLine.Length));
 			}
 			else {
@@ -654,7 +654,7 @@ namespace Norvator.Common.Comm {
 				results.AddRange(bytesLine.Slice(3, bytesLine.Length));
 			}
 			// The argument order is results then parameters, which matches the constructor.
-			return new CLIResponse((bc2_cmd_type)complementCmd, resultExpected, results, parameters);
+			return new CLIResponse((bc2_cmd_type)complementCmd, isResponse, results, parameters);
 		}
 		#endregion
 	}
