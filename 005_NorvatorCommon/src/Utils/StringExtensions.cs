@@ -38,8 +38,8 @@ namespace Norvator.Common.Utils
         }
 
         /// <summary>
-        /// Finds the first recognised sequence; start and end are inclusive indexes. index counts
-        /// the characters from position to the end of text, and it guards every lookahead.
+        /// Finds the first recognised sequence; start and end are inclusive indexes. remaining
+        /// counts the characters from position to the end of text, and it guards every lookahead.
         /// </summary>
         private static bool HasAnsiEscapes(string text, out int start, out int end)
         {
@@ -53,26 +53,26 @@ namespace Norvator.Common.Utils
             {
                 if (text[i] != '\u001b') continue; // look for the escape character
                 start = i;
-                int index = size - start - 1;
+                int remaining = size - start - 1;
                 int position = start + 1;
 
                 // First an optional ESC[ or ESC[n
-                if (index >= 1 && text[position] == '[')
+                if (remaining >= 1 && text[position] == '[')
                 {
-                    index--;
+                    remaining--;
                     position++;
 
                     // optional ESC[=n
-                    if (index > 0 && IsNonTerminatingEscapeCharacter(text[position]))
+                    if (remaining > 0 && IsNonTerminatingEscapeCharacter(text[position]))
                     {
-                        index--;
+                        remaining--;
                         position++;
                     }
 
                     // optional <numbers>
-                    while (index > 0 && (text[position] == ';' || (text[position] >= '0' && text[position] <= '9')))
+                    while (remaining > 0 && (text[position] == ';' || (text[position] >= '0' && text[position] <= '9')))
                     {
-                        index--;
+                        remaining--;
                         position++;
                     }
                 }
@@ -80,7 +80,7 @@ namespace Norvator.Common.Utils
                 // now match against any of:
 
                 // {ESC}[ <char1> <char2>
-                if (index >= 2 && IsNonTerminatingEscapeCharacter(text[position]) && IsTerminatingEscapeCharacter(text[position + 1]))
+                if (remaining >= 2 && IsNonTerminatingEscapeCharacter(text[position]) && IsTerminatingEscapeCharacter(text[position + 1]))
                 {
                     result = true;
                     end = position + 1; // end is the index of the last character in the ANSI escape code
@@ -88,7 +88,7 @@ namespace Norvator.Common.Utils
                 }
 
                 // ESC(<character>)
-                if (index >= 1 && IsTerminatingEscapeCharacter(text[position]))
+                if (remaining >= 1 && IsTerminatingEscapeCharacter(text[position]))
                 {
                     result = true;
                     end = position;
