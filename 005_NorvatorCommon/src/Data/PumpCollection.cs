@@ -671,21 +671,21 @@ namespace Norvator.Common.Data
       string configPath = Path.Combine( basedir, "config.xml" );
       // The new configuration is first written to a temporary file with a UTC timestamp and a
       // leading tilde beside config.xml, so a failed write leaves the live file intact.
-      string configBackupPath = Path.Combine( basedir,
+      string tempConfigPath = Path.Combine( basedir,
         DateTime.UtcNow.ToString( "~yyyyMMdd_HHmmss_" ) + "config.xml" );
       using( FileStream writer =
-        new FileStream( configBackupPath, FileMode.Create, FileAccess.Write ) )
+        new FileStream( tempConfigPath, FileMode.Create, FileAccess.Write ) )
       {
         this.Write( writer );
       }
       // The temporary file is marked hidden and system while it exists so it stays out of normal
       // folder listings.
-      File.SetAttributes( configBackupPath,
-        File.GetAttributes( configBackupPath ) | FileAttributes.Hidden | FileAttributes.System );
+      File.SetAttributes( tempConfigPath,
+        File.GetAttributes( tempConfigPath ) | FileAttributes.Hidden | FileAttributes.System );
       // config.xml is replaced only when its SHA1 differs from the freshly written file, so saving
       // an unchanged configuration archives nothing and leaves the live file untouched.
-      string configBackupChecksum = ByteHelper.SHA1( configBackupPath );
-      if( string.CompareOrdinal( ByteHelper.SHA1( configPath ), configBackupChecksum ) != 0 )
+      string tempConfigChecksum = ByteHelper.SHA1( tempConfigPath );
+      if( string.CompareOrdinal( ByteHelper.SHA1( configPath ), tempConfigChecksum ) != 0 )
       {
         // create a permanent backup
         DateTime now = DateTime.UtcNow;
@@ -700,12 +700,12 @@ namespace Norvator.Common.Data
           File.Copy( configPath, permanentCopy );
         }
         // copy the new config to where the app expects it to be
-        File.SetAttributes( configBackupPath,
-          File.GetAttributes( configBackupPath ) & ~( FileAttributes.System | FileAttributes.Hidden ) );
-        File.Copy( configBackupPath, configPath, true );
+        File.SetAttributes( tempConfigPath,
+          File.GetAttributes( tempConfigPath ) & ~( FileAttributes.System | FileAttributes.Hidden ) );
+        File.Copy( tempConfigPath, configPath, true );
       }
       // The temporary file is removed whether or not it replaced config.xml.
-      File.Delete( configBackupPath );
+      File.Delete( tempConfigPath );
     }
 
     /// <summary>
