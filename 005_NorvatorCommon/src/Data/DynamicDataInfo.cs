@@ -4,6 +4,7 @@ namespace Norvator.Common.Data {
     using System.Linq;
     using System.Text;
 
+    using Norvator.Common.Comm.Extended;
     using Norvator.Common.Utils;
     using System.Xml.Serialization;
 
@@ -18,12 +19,6 @@ namespace Norvator.Common.Data {
         }
 
         private DataTypes[] format;
-
-        /// <summary>
-        /// Command number for record ID 0; each record's command is this plus its ID, so ID 3 gives
-        /// 1619.
-        /// </summary>
-        private const int bc2set_packet_format0 = 1616;
 
         /// <summary>
         /// Starts at the 12 second minimum and grows 5% per issued request, capped at 4096 seconds.
@@ -177,7 +172,7 @@ namespace Norvator.Common.Data {
 
         public bool AnyValue {
             get {
-                return this.format.Any(x => (short)x != 0);
+                return this.format.Any(x => x != DataTypes.None);
             }
         }
 
@@ -185,11 +180,11 @@ namespace Norvator.Common.Data {
         /// Example: ID 2 gives "1618 1 0x0001 0x0000 ..." with each slot as four hex digits.
         /// </summary>
         public string SetCommand() {
-            return string.Format("{0} 1 {1}", bc2set_packet_format0 + (int)ID, AsHexList());
+            return string.Format("{0} 1 {1}", (int)bc2_cmd_type.bc2set_packet_format1 + (int)ID, AsHexList());
         }
 
         public string GetCommand() {
-            return string.Format("{0}", bc2set_packet_format0 + (int)ID);
+            return string.Format("{0}", (int)bc2_cmd_type.bc2set_packet_format1 + (int)ID);
         }
 
         private string AsHexList() {
