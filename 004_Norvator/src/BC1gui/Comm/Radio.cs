@@ -272,7 +272,7 @@ namespace Norvator.BC1gui.Comm
 
 			// 0xCC = read from radio
 			// Seen on power on reset, or when a radio has reset itself under us
-			if (firstByte == DATAPACKET_DISCONNECT) { // REST cc 08 05 00 0A F7 1F FF FF 01 21 10 C9 34 D4 (17=parameters, 10=search)
+			if (firstByte == 0xCC) { // REST cc 08 05 00 0A F7 1F FF FF 01 21 10 C9 34 D4 (17=parameters, 10=search)
 				RadioInfo.IsBusy = false;
 
                 bool isRequestingAddresses = false;
@@ -324,7 +324,7 @@ namespace Norvator.BC1gui.Comm
 		{
 			int l = 5;
 			byte[] packet = new byte[l];
-			packet[0] = DATAPACKET_DISCONNECT;
+			packet[0] = 0xCC;
 			packet[1] = (byte) l;
 			packet[2] = RADIO_COMMAND_SEARCH;
 			packet[3] = 0xFF;
@@ -340,7 +340,7 @@ namespace Norvator.BC1gui.Comm
 			// complement, 21 timeout, 25 power flag, 67–68 FF FF.
 			byte[] buffer = new byte[l];
 
-			buffer[0] = DATAPACKET_DISCONNECT;
+			buffer[0] = 0xCC;
 			buffer[1] = (byte) l;
 			buffer[2] = 0x05;
 
@@ -431,7 +431,7 @@ namespace Norvator.BC1gui.Comm
 			byte[] packet = new byte[32];
 			int l = 0;
 
-			packet[l] = DATAPACKET_DISCONNECT;
+			packet[l] = 0xCC;
 			l++;
 
 			l++;
@@ -540,7 +540,7 @@ namespace Norvator.BC1gui.Comm
 			for (int i=0; i<data.Count-3 && i+2<data[1]; i++) {
 				// Packets built here end in FF FF, so FF FF followed by CC marks the start of a CC
 				// packet from the radio.
-				if (data[i] == 0xFF && data[i+1] == 0xFF && data[i+2] == DATAPACKET_DISCONNECT) {
+				if (data[i] == 0xFF && data[i+1] == 0xFF && data[i+2] == 0xCC) {
 					trunucatedAt = i+2;
 					break;
 				}
@@ -582,8 +582,8 @@ namespace Norvator.BC1gui.Comm
 			packet[6] = address[2];
 
 			packet[7] = DATAPACKET_CONNECT;
-			packet[8] = DATAPACKET_KEEPALIVE;
-			packet[9] = DATAPACKET_KEEPALIVE;
+			packet[8] = 0xFF;
+			packet[9] = 0xFF;
 
 			SafeWrite(packet, l, true);
 		}
@@ -603,8 +603,8 @@ namespace Norvator.BC1gui.Comm
 			packet[6] = address[2];
 
 			packet[7] = DATAPACKET_DISCONNECT;
-			packet[8] = DATAPACKET_KEEPALIVE;
-			packet[9] = DATAPACKET_KEEPALIVE;
+			packet[8] = 0xFF;
+			packet[9] = 0xFF;
 
 			SafeWrite(packet, l, true);
 		}
@@ -635,8 +635,8 @@ namespace Norvator.BC1gui.Comm
             Array.Copy(Encoding.ASCII.GetBytes(line1), 0, packet, 8, line1.Length);
             Array.Copy(Encoding.ASCII.GetBytes(line2), 0, packet, 28, line2.Length);
 
-			packet[l - 2] = DATAPACKET_KEEPALIVE;
-			packet[l - 1] = DATAPACKET_KEEPALIVE;
+			packet[l - 2] = 0xFF;
+			packet[l - 1] = 0xFF;
 
 			SafeWrite(packet, l, true);
 		}
@@ -656,8 +656,8 @@ namespace Norvator.BC1gui.Comm
 			packet[6] = address[2];
 
 			packet[7] = DATAPACKET_KEEPALIVE;
-			packet[8] = DATAPACKET_KEEPALIVE;
-			packet[9] = DATAPACKET_KEEPALIVE;
+			packet[8] = 0xFF;
+			packet[9] = 0xFF;
 
 			SafeWrite(packet, l, true);
 		}
