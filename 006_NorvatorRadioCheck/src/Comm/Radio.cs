@@ -298,12 +298,12 @@ namespace Norvator.RadioCheck.Comm
             {
                 this.RadioInfo.IsBusy = false;
                 //this is a message from the radio itself, intended for this app. parse it.
-                bool expired = false;
+                bool emptyResults = false;
                 // FromBytes errors are logged here, so they never reach Loop's per-frame handler.
                 try
                 {
-                    //this function will tell us if it's expired or not, and if it's good it'll populate the RadioInfo object
-                    this.RadioInfo.FromBytes(radioMessage, ref expired);
+                    //this function will tell us if the search list was empty, and if it's good it'll populate the RadioInfo object
+                    this.RadioInfo.FromBytes(radioMessage, ref emptyResults);
                 }
                 catch (Exception ex)
                 {

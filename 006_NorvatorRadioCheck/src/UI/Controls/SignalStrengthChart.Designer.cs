@@ -96,16 +96,16 @@ namespace Norvator.RadioCheck.UI.Controls
 
             float bartop = (strength / 255f) * chartBounds.Height;
 
-            float barleft = chartBounds.Right - (index * pixelsPerDataPoint);
-            float barright = barleft - pixelsPerDataPoint;
+            float barright = chartBounds.Right - (index * pixelsPerDataPoint);
+            float barleft = barright - pixelsPerDataPoint;
 
             if (value.CableIssue)
             {
-                g.FillRectangle(cableIssueBrush, RectangleF.FromLTRB(barright, bartop, barleft, chartBounds.Bottom));
+                g.FillRectangle(cableIssueBrush, RectangleF.FromLTRB(barleft, bartop, barright, chartBounds.Bottom));
                 return; //don't draw a normal bar when there's a cable issue
             }
             
-            g.FillRectangle(normalBrush, RectangleF.FromLTRB(barright, bartop, barleft, chartBounds.Bottom));
+            g.FillRectangle(normalBrush, RectangleF.FromLTRB(barleft, bartop, barright, chartBounds.Bottom));
         }
         
         /// <summary> 
