@@ -75,8 +75,8 @@ namespace Norvator.Common.UI.Controls {
 				MakeButton(shortcuts[t], t, shortcuts.Count);
 			}
 
-			string positionText = "";
-			string setPointText = "";
+			string speedAText = "";
+			string speedBText = "";
 			if (valve.ReportedSpeedA != null) {
 				// Speed text appears only once the reported speed matches the desired one. The ◄
 				// mark goes on the open side (A) and ► on the closed side (B).
@@ -85,7 +85,7 @@ namespace Norvator.Common.UI.Controls {
 					if (valve.ReportedState == ValveState.Open) {
 						additionalText = "◄ ";
 					}
-					positionText =  additionalText + string.Format(" {0} % ", valve.ExtendedOutputMapToUserValueA((byte)valve.ReportedSpeedA));
+					speedAText =  additionalText + string.Format(" {0} % ", valve.ExtendedOutputMapToUserValueA((byte)valve.ReportedSpeedA));
 				}
 			}
 			if (valve.ReportedSpeedB != null) {
@@ -94,11 +94,11 @@ namespace Norvator.Common.UI.Controls {
 					if (valve.ReportedState == ValveState.Closed) {
 						additionalText = " ►";
 					}
-					setPointText = string.Format(" {0} % ", valve.ExtendedOutputMapToUserValueB((byte)valve.ReportedSpeedB)) + additionalText;
+					speedBText = string.Format(" {0} % ", valve.ExtendedOutputMapToUserValueB((byte)valve.ReportedSpeedB)) + additionalText;
 				}
 			}
 			
-			valveButton.Text = positionText + " " + valve.Name + " " + setPointText;
+			valveButton.Text = speedAText + " " + valve.Name + " " + speedBText;
 		}
 
 		private void MakeButton(OutputPreset preset, int index, int total) {

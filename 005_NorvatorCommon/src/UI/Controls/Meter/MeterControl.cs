@@ -137,13 +137,13 @@ namespace Norvator.Common.UI.Controls.Meter
             }
 
             // DisplayColor overrides ForeColor for both border and fill when set.
-            var buttonColor = ForeColor;
+            var meterColor = ForeColor;
             if (DisplayColor.HasValue)
             {
-                buttonColor = DisplayColor.Value;
+                meterColor = DisplayColor.Value;
             }
 
-            using (var border = new Pen(buttonColor))
+            using (var border = new Pen(meterColor))
             {
                 border.Width = borderW;
                 // Inset keeps the full border width inside the client rectangle.
@@ -155,7 +155,7 @@ namespace Norvator.Common.UI.Controls.Meter
             // as filled.
             if (value > minimum)
             {
-                using (var b = new SolidBrush(buttonColor))
+                using (var b = new SolidBrush(meterColor))
                 {
                     g.FillRectangle(b, Rectangle.FromLTRB(borderW, borderW, (int)Math.Ceiling(valueW) + borderW, Height - borderW));
                 }
