@@ -479,7 +479,7 @@ namespace Norvator.Common.Comm
 
 			// Three bytes are enough to read the type byte at index 2. An unrecognised type is
 			// ignored.
-			if (data.Length < MAC_LENGTH)
+			if (data.Length < 3)
 				throw new ArgumentException("Data length less than expected minimum");
 
 			if (data[2] == 0xAA)			// status response
