@@ -102,6 +102,11 @@ namespace Norvator.Tests
                 Assert.True(pump.AutoCruise);
                 Assert.False(pump.CommandedToCruise);
                 Assert.False(pump.CommandedToStop);
+
+                // Status 0x04: the pump reports its start, which the tiles show as the countdown.
+                daemon.ReadCellIncoming(new byte[] { 11, pump.ID, 9, 0, 0, 0x15, 0x04, 0, 0, 0, 0, 0 });
+
+                Assert.True(pump.Starting);
             }
         }
 

@@ -3761,7 +3761,7 @@ namespace Norvator.Common.Comm
             pump.FaultEngine = ByteHelper.IsBitSet(pump.EngineStatus, 6);
             pump.DynamicData.DeviceReportsDDPSupport = ByteHelper.IsBitSet(pump.EngineStatus, 5);
             pump.PowerDown = ByteHelper.IsBitSet(pump.EngineStatus, 3);
-            pump.Start = ByteHelper.IsBitSet(pump.EngineStatus, 2);
+            pump.Starting = pump.Start = ByteHelper.IsBitSet(pump.EngineStatus, 2);
             pump.Stop = ByteHelper.IsBitSet(pump.EngineStatus, 1);
             pump.AutoCruise = ByteHelper.IsBitSet(pump.EngineStatus, 4);
             pump.Idle = ByteHelper.IsBitSet(pump.EngineStatus, 0);
