@@ -459,11 +459,11 @@ namespace Norvator.BC1gui.Comm
 		{
 			Queue<byte[]> messages = new Queue<byte[]>();
 			lock (radioIncoming) {
-				int packet = 0;
+				int infiniteLoopDetector = 0;
 				while (true) {
-					packet++;
+					infiniteLoopDetector++;
 					// Guards the reassembly loop. After 1000 passes the whole buffer is discarded.
-					if (packet > 1000) {
+					if (infiniteLoopDetector > 1000) {
 						Program.Log("Warning: infinite loop detected while reassembling radio data.");
 						radioIncoming.Clear();
 						break;
